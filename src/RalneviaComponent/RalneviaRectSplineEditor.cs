@@ -33,6 +33,7 @@ using Object = System.Object;
 using Quaternion = UnityEngine.Quaternion;
 using Vector2 = UnityEngine.Vector2;
 using Vector3 = UnityEngine.Vector3;
+using RectSplinePoint = RalneviaLibrary.Runtime.Type.Base.RalneviaRectSpline.RectSplinePoint;
 
 namespace NorreTor.RalneviaComponent
 {

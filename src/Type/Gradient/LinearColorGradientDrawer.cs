@@ -10,6 +10,7 @@ using UnityEditor;
 using RalneviaLibrary.Runtime.Type.LinearColorGradient;
 namespace NorreTor.Type.Gradient
 {
+    [CustomPropertyDrawer(typeof(LinearColorGradient))]
     class LinearColorGradientDrawer : PropertyDrawer
     {
         protected SerializedProperty colorGradient;

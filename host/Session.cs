@@ -1,0 +1,189 @@
+// One editor session: load-time init, then commands (menu, select, inspect, drawer, click, type, handle, dialog, gui, play, stop, update, wait).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using UnityEditor;
+using UnityEngine;
+
+namespace Host
+{
+    public class Session
+    {
+        const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        static bool initialised;
+        static readonly Assembly Project = Assembly.Load("RalneviaLibrary");
+        static Type[] Types => SafeTypes(Project);
+        readonly TextWriter output;
+        readonly List<(UnityEditor.Editor editor, Component target)> editors = new List<(UnityEditor.Editor, Component)>();
+        readonly List<(PropertyDrawer drawer, DrawerHolder holder)> drawers = new List<(PropertyDrawer, DrawerHolder)>();
+
+        /// <summary>Holder object a drawn field lives on.</summary>
+        public class DrawerHolder : ScriptableObject { public object value; }
+
+        public Session(TextWriter output)
+        {
+            this.output = output;
+            Console.SetOut(output);
+            HostInput.Trace = output.WriteLine;
+            if (initialised) return;
+            initialised = true;
+            foreach (var t in Types.Where(t => t.IsDefined(typeof(InitializeOnLoadAttribute), false)))
+                System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+            foreach (var m in Types.SelectMany(t => t.GetMethods(All)).Where(m => m.IsStatic && m.IsDefined(typeof(InitializeOnLoadMethodAttribute), false)))
+                m.Invoke(null, null);
+        }
+
+        static Type[] SafeTypes(Assembly a)
+        {
+            try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); }
+        }
+
+        static List<string> Split(string line) =>
+            Regex.Matches(line, "\"([^\"]*)\"|(\\S+)").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value).ToList();
+
+        Type FindType(string name) => Types.FirstOrDefault(t => t.FullName == name) ?? Types.FirstOrDefault(t => t.Name == name)
+            ?? throw new ArgumentException("no type " + name);
+
+        public void Execute(string commandLine)
+        {
+            var words = Split(commandLine);
+            if (words.Count == 0 || words[0].StartsWith("#")) return;
+            string rest = commandLine.Trim().Substring(words[0].Length).Trim();
+            output.WriteLine("> " + commandLine.Trim());
+            try
+            {
+                switch (words[0])
+                {
+                    case "menu": Menu(rest.Trim('"')); break;
+                    case "select": Select(words.Skip(1)); break;
+                    case "inspect": Inspect(FindType(words[1])); break;
+                    case "drawer": Drawer(words[1]); break;
+                    case "click": HostInput.QueueClick(words[1]); break;
+                    case "type": HostInput.QueueType(words[1], string.Join(" ", words.Skip(2))); break;
+                    case "handle":
+                        var xyz = words[1].Split(',').Select(s => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                        HostInput.QueueHandle(new Vector3(xyz[0], xyz[1], xyz[2])); break;
+                    case "dialog": HostInput.QueueDialog(words[1] == "yes"); break;
+                    case "gui": Gui(); break;
+                    case "play": EditorApplication.SetPlaying(true); break;
+                    case "stop": EditorApplication.SetPlaying(false); break;
+                    case "update": EditorApplication.RaiseUpdate(); break;
+                    case "wait":
+                        var end = DateTime.Now.AddSeconds(double.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
+                        do { EditorApplication.RaiseUpdate(); System.Threading.Thread.Sleep(50); } while (DateTime.Now < end);
+                        break;
+                    default: output.WriteLine("unknown command: " + words[0]); break;
+                }
+            }
+            catch (Exception e)
+            {
+                while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
+                output.WriteLine("error: " + e.GetType().Name + ": " + e.Message);
+            }
+        }
+
+        void Menu(string path)
+        {
+            // [MenuItem] paths may end with a shortcut (" %g", " _F5"): compare without it
+            static string Bare(string p) => Regex.Replace(p, @"\s+[%#&_]\S*$", "");
+            var items = Types.SelectMany(t => t.GetMethods(All)).Where(m => m.IsStatic)
+                .SelectMany(m => m.GetCustomAttributes<UnityEditor.MenuItem>().Select(a => (m, a))).Where(x => Bare(x.a.menuItem) == path).ToList();
+            var run = items.FirstOrDefault(x => !x.a.validate).m ?? throw new ArgumentException("no menu " + path);
+            var check = items.FirstOrDefault(x => x.a.validate).m;
+            if (check != null && !(bool)check.Invoke(null, null)) { output.WriteLine("menu disabled: " + path); return; }
+            run.Invoke(null, null);
+        }
+
+        void Select(IEnumerable<string> files)
+        {
+            var objects = new List<UnityEngine.Object>();
+            foreach (var f in files)
+            {
+                var ext = Path.GetExtension(f).ToLowerInvariant();
+                UnityEngine.Object o = ext == ".png" || ext == ".jpg" || ext == ".jpeg"
+                    ? AssetDatabase.LoadAssetAtPath<Texture2D>(f)
+                    : AssetDatabase.LoadMainAssetAtPath(f);
+                if (o == null) { output.WriteLine("not found: " + f); continue; }
+                objects.Add(o);
+                output.WriteLine("selected: " + f + " (" + o.GetType().Name + ")");
+            }
+            Selection.objects = objects.ToArray();
+            Selection.assetGUIDs = files.ToArray();
+            Selection.RaiseChanged();
+        }
+
+        void Inspect(Type type)
+        {
+            var go = new GameObject(type.Name);
+            var target = go.AddComponent(type);
+            EditorUtility.Register(go);
+            Selection.activeObject = go;
+            var editorType = UnityEditor.Editor.FindEditorType(type) ?? throw new ArgumentException("no [CustomEditor] for " + type.Name);
+            var editor = UnityEditor.Editor.CreateEditor(target, editorType);
+            output.WriteLine("editor: " + editorType.Name + " for " + type.Name);
+            editor.GetType().GetMethod("OnEnable", All, null, Type.EmptyTypes, null)?.Invoke(editor, null);
+            editors.Add((editor, target));
+            Gui();
+        }
+
+        void Drawer(string typeName)
+        {
+            var drawerType = Types.FirstOrDefault(t => t.GetCustomAttributes<CustomPropertyDrawer>().Any(a => a.type.Name == typeName || a.type.FullName == typeName))
+                ?? throw new ArgumentException("no [CustomPropertyDrawer] for " + typeName);
+            var fieldType = drawerType.GetCustomAttributes<CustomPropertyDrawer>().First(a => a.type.Name == typeName || a.type.FullName == typeName).type;
+            var holder = ScriptableObject.CreateInstance<DrawerHolder>();
+            holder.value = fieldType == typeof(string) ? "" : Activator.CreateInstance(fieldType);
+            var drawer = (PropertyDrawer)Activator.CreateInstance(drawerType);
+            drawer.m_FieldInfo = typeof(DrawerHolder).GetField("value");
+            output.WriteLine("drawer: " + drawerType.Name + " for " + fieldType.Name);
+            drawers.Add((drawer, holder));
+            Gui();
+        }
+
+        /// <summary>One GUI pass of everything open: windows, editors (inspector, scene GUI, gizmos), drawers; then the edited values.</summary>
+        void Gui()
+        {
+            HostInput.BeginPass();
+            foreach (var w in EditorWindow.OpenWindows.ToList())
+            {
+                output.WriteLine("[window " + w.titleContent.text + "]");
+                w.GetType().GetMethod("OnGUI", All, null, Type.EmptyTypes, null)?.Invoke(w, null);
+            }
+            foreach (var (editor, target) in editors)
+            {
+                output.WriteLine("[inspector " + target.GetType().Name + "]");
+                editor.OnInspectorGUI();
+                output.WriteLine("[scene " + target.GetType().Name + "]");
+                editor.GetType().GetMethod("OnSceneGUI", All, null, Type.EmptyTypes, null)?.Invoke(editor, null);
+                foreach (var m in Types.SelectMany(t => t.GetMethods(All)).Where(m => m.IsStatic && m.IsDefined(typeof(DrawGizmo), false)))
+                {
+                    var ps = m.GetParameters();
+                    if (ps.Length == 2 && ps[0].ParameterType.IsInstanceOfType(target))
+                        m.Invoke(null, new object[] { target, GizmoType.Selected | GizmoType.Active });
+                }
+                foreach (var f in SerializedObject.Fields(target.GetType())) output.WriteLine(target.GetType().Name + "." + f.Name + " = " + Show(f.GetValue(target)));
+            }
+            foreach (var (drawer, holder) in drawers)
+            {
+                var so = new SerializedObject(holder);
+                var prop = so.FindProperty("value");
+                var label = new GUIContent(holder.value.GetType().Name);
+                drawer.OnGUI(new Rect(0, 0, 300, drawer.GetPropertyHeight(prop, label)), prop, label);
+                so.ApplyModifiedProperties();
+                output.WriteLine("value = " + Show(holder.value));
+            }
+        }
+
+        static string Show(object v)
+        {
+            if (v == null) return "null";
+            if (v is string || v.GetType().IsPrimitive || v.GetType().IsEnum || v is UnityEngine.Object) return v.ToString();
+            if (v is System.Collections.IEnumerable e) return "[" + string.Join(", ", e.Cast<object>().Select(Show)) + "]";
+            var fs = SerializedObject.Fields(v.GetType()).ToList();
+            return fs.Count == 0 ? v.ToString() : "{" + string.Join(", ", fs.Select(f => f.Name + "=" + Show(f.GetValue(v)))) + "}";
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using RalneviaLibrary.Runtime.MachineID.Restrictedly;
+namespace RalneviaLibrary.Runtime.Type
+{
+    public class WeaklyMonoBase : MonoBehaviour
+    {
+        // 用户是否已授权
+        static bool IsFilteringRuleObject() => RalneviaValidation.Instance.IsValidated;
+    }
+}

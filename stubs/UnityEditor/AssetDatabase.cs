@@ -1,0 +1,189 @@
+// Stand-in for the Unity editor: AssetDatabase over real files relative to the working directory.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+namespace UnityEditor
+{
+    public enum ImportAssetOptions { Default = 0, ForceUpdate = 1, ForceSynchronousImport = 8 }
+
+    public static class AssetDatabase
+    {
+        static readonly Dictionary<string, UnityEngine.Object> loaded = new Dictionary<string, UnityEngine.Object>();
+        static string Norm(string p) => p.Replace('\\', '/');
+
+        /// <summary>Writes the asset to a real file: first line its type, then its serialized fields as JSON.</summary>
+        public static void CreateAsset(UnityEngine.Object asset, string path)
+        {
+            path = Norm(path);
+            var dir = Path.GetDirectoryName(path);
+            if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
+            var fields = SerializedObject.Fields(asset.GetType()).ToDictionary(f => f.Name, f => f.GetValue(asset));
+            File.WriteAllText(path, asset.GetType().AssemblyQualifiedName + "\n" + System.Text.Json.JsonSerializer.Serialize(fields, new System.Text.Json.JsonSerializerOptions { IncludeFields = true }));
+            loaded[path] = asset;
+            asset.name = Path.GetFileNameWithoutExtension(path);
+            Console.WriteLine("asset created: " + path);
+        }
+
+        public static UnityEngine.Object LoadAssetAtPath(string assetPath, Type type)
+        {
+            assetPath = Norm(assetPath);
+            if (!loaded.TryGetValue(assetPath, out var o) && File.Exists(assetPath))
+            {
+                var lines = File.ReadAllText(assetPath).Split('\n', 2);
+                var t = lines.Length == 2 ? Type.GetType(lines[0]) : null;
+                if (t != null && typeof(UnityEngine.Object).IsAssignableFrom(t))
+                {
+                    o = typeof(ScriptableObject).IsAssignableFrom(t) ? ScriptableObject.CreateInstance(t) : (UnityEngine.Object)Activator.CreateInstance(t);
+                    using var doc = System.Text.Json.JsonDocument.Parse(lines[1]);
+                    foreach (var f in SerializedObject.Fields(t))
+                        if (doc.RootElement.TryGetProperty(f.Name, out var v))
+                            f.SetValue(o, System.Text.Json.JsonSerializer.Deserialize(v, f.FieldType, new System.Text.Json.JsonSerializerOptions { IncludeFields = true }));
+                }
+                else if (typeof(Texture2D).IsAssignableFrom(type) || type == typeof(UnityEngine.Object)) o = new Texture2D(2, 2);
+                if (o != null) { o.name = Path.GetFileNameWithoutExtension(assetPath); loaded[assetPath] = o; }
+            }
+            return o != null && type.IsInstanceOfType(o) ? o : null;
+        }
+        public static T LoadAssetAtPath<T>(string assetPath) where T : UnityEngine.Object => (T)LoadAssetAtPath(assetPath, typeof(T));
+        public static UnityEngine.Object LoadMainAssetAtPath(string assetPath) => LoadAssetAtPath(assetPath, typeof(UnityEngine.Object));
+
+        /// <summary>Sub-assets of the file; the stand-in's assets have none beside the main one.</summary>
+        public static UnityEngine.Object[] LoadAllAssetRepresentationsAtPath(string assetPath) => new UnityEngine.Object[0];
+        public static UnityEngine.Object[] LoadAllAssetsAtPath(string assetPath) { var o = LoadMainAssetAtPath(assetPath); return o == null ? new UnityEngine.Object[0] : new[] { o }; }
+
+        public static string GetAssetPath(UnityEngine.Object assetObject) => loaded.FirstOrDefault(p => p.Value == assetObject).Key ?? "";
+        /// <summary>The stand-in's GUID of an asset is its path.</summary>
+        public static string GUIDToAssetPath(string guid) => guid;
+        public static string AssetPathToGUID(string path) => path;
+        public static bool IsValidFolder(string path) => Directory.Exists(path);
+        public static string CreateFolder(string parentFolder, string newFolderName) { Directory.CreateDirectory(Path.Combine(parentFolder, newFolderName)); return Norm(Path.Combine(parentFolder, newFolderName)); }
+        public static bool DeleteAsset(string path) { loaded.Remove(Norm(path)); if (!File.Exists(path)) return false; File.Delete(path); return true; }
+        public static void ImportAsset(string path) { }
+        public static void ImportAsset(string path, ImportAssetOptions options) { }
+        public static void SaveAssets() { }
+        public static void Refresh() { }
+        public static void Refresh(ImportAssetOptions options) { }
+        /// <summary>Registers an object the host loaded from a file (e.g. a selected image).</summary>
+        public static void Register(string path, UnityEngine.Object o) => loaded[Norm(path)] = o;
+    }
+
+    public static class EditorPrefs
+    {
+        /// <summary>Persists in EditorPrefs.txt in the working directory (key=value per line).</summary>
+        public static string FilePath = "EditorPrefs.txt";
+        static Dictionary<string, string> Load() => File.Exists(FilePath) ? File.ReadAllLines(FilePath).Select(l => l.Split('=', 2)).Where(a => a.Length == 2).ToDictionary(a => a[0], a => a[1]) : new Dictionary<string, string>();
+        static void Save(string key, string value) { var d = Load(); d[key] = value; File.WriteAllLines(FilePath, d.Select(p => p.Key + "=" + p.Value)); }
+        static string Get(string key) => Load().TryGetValue(key, out var v) ? v : null;
+        public static bool GetBool(string key, bool defaultValue = false) => Get(key) is string v ? bool.Parse(v) : defaultValue;
+        public static void SetBool(string key, bool value) => Save(key, value.ToString());
+        public static int GetInt(string key, int defaultValue = 0) => Get(key) is string v ? int.Parse(v) : defaultValue;
+        public static void SetInt(string key, int value) => Save(key, value.ToString());
+        public static float GetFloat(string key, float defaultValue = 0) => Get(key) is string v ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
+        public static void SetFloat(string key, float value) => Save(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        public static string GetString(string key, string defaultValue = "") => Get(key) ?? defaultValue;
+        public static void SetString(string key, string value) => Save(key, value);
+        public static bool HasKey(string key) => Get(key) != null;
+        public static void DeleteKey(string key) { var d = Load(); d.Remove(key); File.WriteAllLines(FilePath, d.Select(p => p.Key + "=" + p.Value)); }
+    }
+
+    [Flags]
+    public enum SelectionMode { Unfiltered = 0, TopLevel = 1, Deep = 2, ExcludePrefab = 4, Editable = 8, Assets = 16, DeepAssets = 32 }
+
+    public static class Selection
+    {
+        public static UnityEngine.Object[] objects = new UnityEngine.Object[0];
+        /// <summary>Paths of the selected assets (the stand-in's GUIDs are paths).</summary>
+        public static string[] assetGUIDs = new string[0];
+        public static UnityEngine.Object activeObject { get => objects.FirstOrDefault(); set => objects = value == null ? new UnityEngine.Object[0] : new[] { value }; }
+        public static GameObject activeGameObject { get => activeObject as GameObject; set => activeObject = value; }
+        public static Transform activeTransform => activeGameObject?.transform;
+        public static UnityEngine.Object[] GetFiltered(Type type, SelectionMode mode) => objects.Where(type.IsInstanceOfType).ToArray();
+        public static T[] GetFiltered<T>(SelectionMode mode) => objects.OfType<T>().ToArray();
+        public static event Action selectionChanged;
+        public static void RaiseChanged() => selectionChanged?.Invoke();
+    }
+
+    public static class EditorUtility
+    {
+        static readonly Dictionary<int, UnityEngine.Object> ids = new Dictionary<int, UnityEngine.Object>();
+        /// <summary>Host side: gives the object an instance id InstanceIDToObject finds.</summary>
+        public static int Register(UnityEngine.Object o) { int id = System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(o); ids[id] = o; return id; }
+        public static UnityEngine.Object InstanceIDToObject(int instanceID) => ids.TryGetValue(instanceID, out var o) ? o : null;
+        public static void SetDirty(UnityEngine.Object target) => Console.WriteLine("dirty: " + target?.name);
+        public static bool DisplayDialog(string title, string message, string ok) => DisplayDialog(title, message, ok, "");
+        /// <summary>Answers from the host's queued dialog answers; cancel when none queued.</summary>
+        public static bool DisplayDialog(string title, string message, string ok, string cancel)
+        {
+            bool yes = HostInput.NextDialog();
+            HostInput.Trace("dialog \"" + title + "\": " + message + " -> " + (yes ? ok : cancel));
+            return yes;
+        }
+        public static int DisplayDialogComplex(string title, string message, string ok, string cancel, string alt) => DisplayDialog(title, message, ok, cancel) ? 0 : 1;
+        public static void DisplayProgressBar(string title, string info, float progress) { }
+        public static void ClearProgressBar() { }
+        public static string SaveFilePanel(string title, string directory, string defaultName, string extension) => Path.Combine(directory ?? "", defaultName + "." + extension);
+        public static string OpenFilePanel(string title, string directory, string extension) => "";
+    }
+
+    public enum PlayModeStateChange { EnteredEditMode, ExitingEditMode, EnteredPlayMode, ExitingPlayMode }
+
+    public static class EditorApplication
+    {
+        public delegate void CallbackFunction();
+        public delegate void HierarchyWindowItemCallback(int instanceID, Rect selectionRect);
+        public static event Action<PlayModeStateChange> playModeStateChanged;
+        public static CallbackFunction update;
+        public static CallbackFunction delayCall;
+        public static HierarchyWindowItemCallback hierarchyWindowItemOnGUI;
+        public static bool isPlaying { get; private set; }
+        public static double timeSinceStartup => (DateTime.Now - System.Diagnostics.Process.GetCurrentProcess().StartTime).TotalSeconds;
+        public static void RepaintHierarchyWindow() { }
+
+        /// <summary>Host side: play / stop raise the two play-mode changes each.</summary>
+        public static void SetPlaying(bool play)
+        {
+            playModeStateChanged?.Invoke(play ? PlayModeStateChange.ExitingEditMode : PlayModeStateChange.ExitingPlayMode);
+            isPlaying = play;
+            playModeStateChanged?.Invoke(play ? PlayModeStateChange.EnteredPlayMode : PlayModeStateChange.EnteredEditMode);
+        }
+        public static void RaiseUpdate() { var d = delayCall; delayCall = null; d?.Invoke(); update?.Invoke(); }
+        public static void RaiseHierarchyItem(int instanceID, Rect rect) => hierarchyWindowItemOnGUI?.Invoke(instanceID, rect);
+    }
+}
+
+namespace UnityEditor.PackageManager
+{
+    public class PackageInfo { public string name; public string version; }
+    public enum StatusCode { InProgress, Success, Failure }
+    public static class Client
+    {
+        /// <summary>Answers from Packages/manifest.json of the working directory.</summary>
+        public static Requests.ListRequest List(bool offlineMode = false, bool includeIndirectDependencies = false)
+        {
+            var list = new List<PackageInfo>();
+            if (File.Exists("Packages/manifest.json"))
+            {
+                using var doc = System.Text.Json.JsonDocument.Parse(File.ReadAllText("Packages/manifest.json"));
+                if (doc.RootElement.TryGetProperty("dependencies", out var deps))
+                    foreach (var p in deps.EnumerateObject()) list.Add(new PackageInfo { name = p.Name, version = p.Value.ToString() });
+            }
+            return new Requests.ListRequest { Result = new PackageCollection(list) };
+        }
+    }
+    public class PackageCollection : IEnumerable<PackageInfo>
+    {
+        readonly List<PackageInfo> items;
+        public PackageCollection(List<PackageInfo> items) { this.items = items; }
+        public IEnumerator<PackageInfo> GetEnumerator() => items.GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => items.GetEnumerator();
+    }
+}
+
+namespace UnityEditor.PackageManager.Requests
+{
+    public class Request { public bool IsCompleted => true; public StatusCode Status => StatusCode.Success; }
+    public class ListRequest : Request { public PackageCollection Result { get; internal set; } }
+}
