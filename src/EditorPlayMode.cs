@@ -78,7 +78,7 @@ namespace NorreTor
 
             playModeState = state;
             RalneviaLogger.BegineRalneviaDebug();
-            Debug.Log($">>>>>>> {Enum.GetName(typeof(PlayModeStateChange), state)} <<<<<<<");
+            UnityEngine.Debug.Log($">>>>>>> {Enum.GetName(typeof(PlayModeStateChange), state)} <<<<<<<");
             RalneviaLogger.EndRalneviaDebug();
         }
 

@@ -7,7 +7,6 @@
  */
 using UnityEngine;
 using UnityEditor;
-using RalneviaLibrary.Runtime.Extension;
 using RalneviaLibrary.Runtime.MacroLibrary;
 
 namespace NorreTor.Debug {

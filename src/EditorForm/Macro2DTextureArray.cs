@@ -3,6 +3,7 @@ using UnityEditor;
 using UnityEngine;
 namespace NorreTor.EditorForm
 {
+    using Debug = UnityEngine.Debug;
     /// <summary>
     /// Menu commands that build a Texture2DArray and save it as an asset. Both commands write to
     /// the same path.

@@ -10,7 +10,7 @@
 using System;
 using System.Reflection;
 using RalneviaLibrary.Runtime.MacroLibrary;
-using RalneviaLibrary.Runtime.MacroLibrary.MacroMath;
+using static RalneviaLibrary.Runtime.MacroLibrary.MacroMath;
 using UnityEditor;
 using UnityEngine;
 

@@ -7,7 +7,7 @@
  * reserved height matches the chosen mode.
  */
 using System.Runtime.CompilerServices;
-using RalneviaLibrary.Runtime.MacroLibrary.MacroMath;
+using static RalneviaLibrary.Runtime.MacroLibrary.MacroMath;
 using UnityEditor;
 using UnityEngine;
 

@@ -31,6 +31,7 @@ using RalneviaLibrary.Runtime.Type.Base;
 
 namespace NorreTor.RalneviaComponent
 {
+    using Debug = UnityEngine.Debug;
     internal class RalneviaAIChat : EditorWindow
     {
         /// <summary>

@@ -15,6 +15,7 @@ using static RalneviaLibrary.Runtime.MacroLibrary.MacroFile;
 
 namespace NorreTor.RalneviaComponent
 {
+    using Debug = UnityEngine.Debug;
     internal class RalneviaValidationWindow : EditorWindow
     {
         #region Constants

@@ -70,6 +70,14 @@ namespace UnityEditor
         public static void Register(string path, UnityEngine.Object o) => loaded[Norm(path)] = o;
     }
 
+    /// <summary>Menu check marks, kept per path.</summary>
+    public static class Menu
+    {
+        static readonly Dictionary<string, bool> check = new Dictionary<string, bool>();
+        public static void SetChecked(string menuPath, bool isChecked) { check[menuPath] = isChecked; Console.WriteLine("menu checked: " + menuPath + " = " + isChecked); }
+        public static bool GetChecked(string menuPath) => check.TryGetValue(menuPath, out var c) && c;
+    }
+
     public static class EditorPrefs
     {
         /// <summary>Persists in EditorPrefs.txt in the working directory (key=value per line).</summary>
@@ -184,6 +192,7 @@ namespace UnityEditor.PackageManager
 
 namespace UnityEditor.PackageManager.Requests
 {
-    public class Request { public bool IsCompleted => true; public StatusCode Status => StatusCode.Success; }
+    public class Request { public bool IsCompleted => true; public StatusCode Status => StatusCode.Success; public Error Error => null; }
+    public class Error { public string message; }
     public class ListRequest : Request { public PackageCollection Result { get; internal set; } }
 }

@@ -110,6 +110,7 @@ namespace UnityEditor
     }
 }
 
-namespace UnityEditor.Experimental.GraphView { }
-namespace UnityEditor.EditorTools { }
-namespace UnityEditorInternal { }
+// Namespaces the code imports without using a member of them: one internal marker type keeps each namespace present.
+namespace UnityEditor.Experimental.GraphView { internal static class NamespaceMarker { } }
+namespace UnityEditor.EditorTools { internal static class NamespaceMarker { } }
+namespace UnityEditorInternal { internal static class NamespaceMarker { } }

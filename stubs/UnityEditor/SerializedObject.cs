@@ -13,6 +13,7 @@ namespace UnityEditor
     public class SerializedObject
     {
         public UnityEngine.Object targetObject { get; }
+        public UnityEngine.Object context => targetObject;
         public SerializedObject(UnityEngine.Object obj) { targetObject = obj; }
 
         /// <summary>Serialized fields as Unity sees them: public or [SerializeField], not static/readonly/[NonSerialized].</summary>

@@ -65,6 +65,46 @@ namespace UnityEngine
         /// <summary>The next queued dialog answer; false (cancel) when none is queued.</summary>
         public static bool NextDialog() => dialogs.Count > 0 && dialogs.Dequeue();
 
+        /// <summary>A button: traces "button NAME", true when clicked.</summary>
+        public static bool Button(string label)
+        {
+            var name = Name(label);
+            Trace("button " + name);
+            return Clicked(name);
+        }
+
+        /// <summary>A toggle: a queued click flips it; traces the value shown after.</summary>
+        public static bool Toggle(string label, bool value)
+        {
+            var name = Name(label);
+            if (Clicked(name)) { value = !value; GUI.changed = true; }
+            Trace("toggle " + name + " = " + value);
+            return value;
+        }
+
+        /// <summary>An edit field: queued text replaces the value (parsed as T; "x,y,z" for vectors and colours).</summary>
+        public static T Field<T>(string kind, string label, T value)
+        {
+            var name = Name(label);
+            if (Typed(name, out var text)) { value = (T)Parse(typeof(T), text, value); GUI.changed = true; }
+            Trace(kind + " " + name + " = " + value);
+            return value;
+        }
+
+        static object Parse(Type t, string text, object old)
+        {
+            var inv = System.Globalization.CultureInfo.InvariantCulture;
+            if (t == typeof(string)) return text;
+            if (t.IsEnum) return Enum.Parse(t, text);
+            if (t.IsPrimitive) return Convert.ChangeType(text, t, inv);
+            var parts = text.Split(',');
+            object boxed = old ?? Activator.CreateInstance(t);
+            var fields = t.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance);
+            for (int i = 0; i < parts.Length && i < fields.Length; i++)
+                fields[i].SetValue(boxed, Convert.ChangeType(parts[i].Trim(), fields[i].FieldType, inv));
+            return boxed;
+        }
+
         public static void Clear() { clicks.Clear(); typed.Clear(); handles.Clear(); dialogs.Clear(); BeginPass(); }
     }
 }

@@ -9,6 +9,7 @@ namespace UnityEngine
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
         public static float Min(float a, float b) => a < b ? a : b;
+        public static float Min(params float[] values) => values.Length == 0 ? 0 : System.Linq.Enumerable.Min(values);
         public static int Min(int a, int b) => a < b ? a : b;
         public static float Clamp(float v, float a, float b) => v < a ? a : v > b ? b : v;
         public static int Clamp(int v, int a, int b) => v < a ? a : v > b ? b : v;
@@ -232,6 +233,7 @@ namespace UnityEngine
         public bool Contains(Vector3 p) => p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
         public bool Intersects(Bounds b) => min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
         public void Encapsulate(Vector3 p) { var mn = Vector3.Min(min, p); var mx = Vector3.Max(max, p); center = (mn + mx) * 0.5f; extents = (mx - mn) * 0.5f; }
+        public void Expand(float amount) => extents += Vector3.one * (amount * 0.5f);
         public override string ToString() => $"Center: {center}, Extents: {extents}";
     }
 
@@ -241,4 +243,29 @@ namespace UnityEngine
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
     }
+}
+
+namespace UnityEngine
+{
+    public struct RectInt
+    {
+        public int x, y, width, height;
+        public RectInt(int x, int y, int width, int height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+        public override string ToString() => $"(x:{x}, y:{y}, width:{width}, height:{height})";
+    }
+
+    public struct BoundsInt
+    {
+        public Vector3Int position, size;
+        public BoundsInt(Vector3Int position, Vector3Int size) { this.position = position; this.size = size; }
+        public override string ToString() => $"Position: {position}, Size: {size}";
+    }
+
+    public class RectOffset
+    {
+        public int left, right, top, bottom;
+        public RectOffset() { }
+        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
+    }
+
 }

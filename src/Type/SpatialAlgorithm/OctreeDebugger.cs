@@ -15,6 +15,7 @@ using RalneviaLibrary.Runtime.Type.SpatialAlgorithm;
 
 namespace NorreTor.Type.SpatialAlgorithm
 {
+    using Debug = UnityEngine.Debug;
     public static class OctreeDebugger
     {
         /// <summary>

@@ -5,9 +5,4 @@ namespace RalneviaLibrary.Runtime.Type
     [System.Serializable] public struct Bool1 { [SerializeField] int axis; public Bool1(bool x) { axis = x ? 1 : 0; } public static implicit operator int(Bool1 b) => b.axis; }
     [System.Serializable] public struct Bool2 { [SerializeField] int axis; public Bool2(bool x, bool y) { axis = (x ? 1 : 0) | (y ? 2 : 0); } public static implicit operator int(Bool2 b) => b.axis; }
     [System.Serializable] public struct Bool3 { [SerializeField] int axis; public Bool3(bool x, bool y, bool z) { axis = (x ? 1 : 0) | (y ? 2 : 0) | (z ? 4 : 0); } public static implicit operator int(Bool3 b) => b.axis; }
-    public static class MacroMath
-    {
-        public static bool GetEnumIndex(this int value, int i) => (value & (1 << i)) != 0;
-        public static void SetEnumIndex(ref int value, int i, bool on) { if (on) value |= 1 << i; else value &= ~(1 << i); }
-    }
 }

@@ -5,6 +5,6 @@ namespace RalneviaLibrary.Runtime.Type
     public class WeaklyMonoBase : MonoBehaviour
     {
         // 用户是否已授权
-        static bool IsFilteringRuleObject() => RalneviaValidation.Instance.IsValidated;
+        static bool IsFilteringRuleObject() => RalneviaValidation.Instance != null && RalneviaValidation.Instance.IsValidated;
     }
 }
