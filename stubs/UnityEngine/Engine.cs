@@ -43,7 +43,7 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             var c = (Component)Activator.CreateInstance(type);
-            c.gameObject = c.name == "" ? this : this;
+            c.gameObject = this;
             c.name = name;
             components.Add(c);
             return c;
