@@ -25,4 +25,18 @@ public class SettingsTests
         output = EditorRun.Run("menu RalneviaLibrary/Ralnevia Setting", "type #1 \"\"", "gui", "click 验证注册码", "gui");
         Assert.Contains("[Error] 无效的注册码！", output);
     }
+
+    [Fact]
+    public void PlayAndStopLogEachStateFromBothClassesAndSetTheirFlags()
+    {
+        var output = EditorRun.Run("play", "stop");
+        Assert.Equal(2, output.Split("[Log] >>>>>>> EnteredPlayMode <<<<<<<").Length - 1);
+        Assert.Equal(2, output.Split("[Log] >>>>>>> EnteredEditMode <<<<<<<").Length - 1);
+#pragma warning disable CS0618
+        Assert.Equal(UnityEditor.PlayModeStateChange.EnteredEditMode, NorreTor.EditorPlayMode.PlayModeState);
+        Assert.True(NorreTor.EditorPlayMode.IsPlayMode && NorreTor.EditorPlayMode.IsEditorMode);
+#pragma warning restore CS0618
+        Assert.Equal(UnityEditor.PlayModeStateChange.EnteredEditMode, RalneviaLibrary.Runtime.Type.EditorPlayMode.PlayModeState);
+        Assert.True(RalneviaLibrary.Runtime.Type.EditorPlayMode.IsPlayMode);
+    }
 }
