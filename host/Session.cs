@@ -60,7 +60,7 @@ namespace Host
                     case "menu": Menu(rest.Trim('"')); break;
                     case "select": Select(words.Skip(1)); break;
                     case "inspect": Inspect(FindType(words[1])); break;
-                    case "drawer": Drawer(words[1]); break;
+                    case "drawer": Drawer(words[1], rest.Substring(words[1].Length).Trim()); break;
                     case "click": HostInput.QueueClick(words[1]); break;
                     case "type": HostInput.QueueType(words[1], string.Join(" ", words.Skip(2))); break;
                     case "handle":
@@ -129,13 +129,20 @@ namespace Host
             Gui();
         }
 
-        void Drawer(string typeName)
+        /// <summary>Draws the field's drawer; an optional JSON object sets the field's serialized members first.</summary>
+        void Drawer(string typeName, string json)
         {
             var drawerType = Types.FirstOrDefault(t => t.GetCustomAttributes<CustomPropertyDrawer>().Any(a => a.type.Name == typeName || a.type.FullName == typeName))
                 ?? throw new ArgumentException("no [CustomPropertyDrawer] for " + typeName);
             var fieldType = drawerType.GetCustomAttributes<CustomPropertyDrawer>().First(a => a.type.Name == typeName || a.type.FullName == typeName).type;
             var holder = ScriptableObject.CreateInstance<DrawerHolder>();
             holder.value = fieldType == typeof(string) ? "" : Activator.CreateInstance(fieldType);
+            if (json != "")
+                foreach (var p in System.Text.Json.JsonDocument.Parse(json).RootElement.EnumerateObject())
+                {
+                    var f = SerializedObject.Fields(fieldType).First(x => x.Name == p.Name);
+                    f.SetValue(holder.value, System.Text.Json.JsonSerializer.Deserialize(p.Value.GetRawText(), f.FieldType, new System.Text.Json.JsonSerializerOptions { IncludeFields = true }));
+                }
             var drawer = (PropertyDrawer)Activator.CreateInstance(drawerType);
             drawer.m_FieldInfo = typeof(DrawerHolder).GetField("value");
             output.WriteLine("drawer: " + drawerType.Name + " for " + fieldType.Name);

@@ -84,7 +84,7 @@ namespace UnityEditor
         public int enumValueIndex { get => Array.IndexOf(Enum.GetValues(type), get()); set => boxedValue = Enum.GetValues(type).GetValue(value); }
         public string[] enumNames => Enum.GetNames(type);
         public string[] enumDisplayNames => Enum.GetNames(type);
-        public Color colorValue { get => (Color)get(); set => boxedValue = value; }
+        public Color colorValue { get => get() is Color c ? c : default; set => boxedValue = value; }
         public Vector2 vector2Value { get => (Vector2)get(); set => boxedValue = value; }
         public Vector3 vector3Value { get => (Vector3)get(); set => boxedValue = value; }
         public Vector4 vector4Value { get => (Vector4)get(); set => boxedValue = value; }
