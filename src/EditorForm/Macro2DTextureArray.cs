@@ -72,6 +72,7 @@ namespace NorreTor.EditorForm
                     Object.DestroyImmediate(sourceTex);
             }
 
+            texture2DArray.Apply();
             CreatAsset(texture2DArray, "Assets/Example2DTextureArray.asset");
         }
         
@@ -107,7 +108,7 @@ namespace NorreTor.EditorForm
 
             // 计算每个像素的字节数
             var bytesPerPixel = GetBytesPerPixel(format);
-            if (bytesPerPixel == 0)
+            if (bytesPerPixel <= 0)
             {
                 Debug.LogError($"不支持的纹理格式: {format}");
                 return new Color[0];

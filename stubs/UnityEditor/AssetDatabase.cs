@@ -21,6 +21,9 @@ namespace UnityEditor
             var dir = Path.GetDirectoryName(path);
             if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
             var fields = SerializedObject.Fields(asset.GetType()).ToDictionary(f => f.Name, f => f.GetValue(asset));
+            // a texture array keeps the pixels it was last applied with
+            if (asset is Texture2DArray array) fields = new Dictionary<string, object> { ["width"] = array.width, ["height"] = array.height, ["format"] = array.format,
+                ["slices"] = Enumerable.Range(0, array.depth).Select(array.GetPixels).ToArray() };
             File.WriteAllText(path, asset.GetType().AssemblyQualifiedName + "\n" + System.Text.Json.JsonSerializer.Serialize(fields, new System.Text.Json.JsonSerializerOptions { IncludeFields = true }));
             loaded[path] = asset;
             asset.name = Path.GetFileNameWithoutExtension(path);
@@ -34,7 +37,16 @@ namespace UnityEditor
             {
                 var lines = File.ReadAllText(assetPath).Split('\n', 2);
                 var t = lines.Length == 2 ? Type.GetType(lines[0]) : null;
-                if (t != null && typeof(UnityEngine.Object).IsAssignableFrom(t))
+                if (t == typeof(Texture2DArray))
+                {
+                    using var doc = System.Text.Json.JsonDocument.Parse(lines[1]);
+                    var slices = System.Text.Json.JsonSerializer.Deserialize<Color[][]>(doc.RootElement.GetProperty("slices"), new System.Text.Json.JsonSerializerOptions { IncludeFields = true });
+                    var array = new Texture2DArray(doc.RootElement.GetProperty("width").GetInt32(), doc.RootElement.GetProperty("height").GetInt32(), slices.Length, (TextureFormat)doc.RootElement.GetProperty("format").GetInt32(), false);
+                    for (int i = 0; i < slices.Length; i++) array.SetPixels(slices[i], i);
+                    array.Apply();
+                    o = array;
+                }
+                else if (t != null && typeof(UnityEngine.Object).IsAssignableFrom(t))
                 {
                     o = typeof(ScriptableObject).IsAssignableFrom(t) ? ScriptableObject.CreateInstance(t) : (UnityEngine.Object)Activator.CreateInstance(t);
                     using var doc = System.Text.Json.JsonDocument.Parse(lines[1]);
@@ -42,7 +54,17 @@ namespace UnityEditor
                         if (doc.RootElement.TryGetProperty(f.Name, out var v))
                             f.SetValue(o, System.Text.Json.JsonSerializer.Deserialize(v, f.FieldType, new System.Text.Json.JsonSerializerOptions { IncludeFields = true }));
                 }
-                else if (typeof(Texture2D).IsAssignableFrom(type) || type == typeof(UnityEngine.Object)) o = new Texture2D(2, 2);
+                else if (assetPath.EndsWith(".mat", StringComparison.OrdinalIgnoreCase)) o = new Material(Shader.Find("Standard"));
+                else if (new[] { ".png", ".jpg", ".jpeg" }.Contains(Path.GetExtension(assetPath).ToLowerInvariant()))
+                {
+                    // an image file: decoded RGBA, rows bottom-up as Unity keeps them
+                    StbImageSharp.StbImage.stbi_set_flip_vertically_on_load(1);
+                    var image = StbImageSharp.ImageResult.FromMemory(File.ReadAllBytes(assetPath), StbImageSharp.ColorComponents.RedGreenBlueAlpha);
+                    var texture = new Texture2D(image.Width, image.Height, TextureFormat.RGBA32, false);
+                    texture.SetPixels32(Enumerable.Range(0, image.Width * image.Height).Select(i => new Color32(image.Data[4 * i], image.Data[4 * i + 1], image.Data[4 * i + 2], image.Data[4 * i + 3])).ToArray());
+                    texture.Apply();
+                    o = texture;
+                }
                 if (o != null) { o.name = Path.GetFileNameWithoutExtension(assetPath); loaded[assetPath] = o; }
             }
             return o != null && type.IsInstanceOfType(o) ? o : null;

@@ -114,7 +114,20 @@ namespace RalneviaLibrary.Runtime.Hierarchy
         /// <returns>T:文件在目标代码的路径 , L:文件的目标物体实例</returns>
         public static IEnumerable<(UCLog log, T loadObj)> ReadFilesInResources<T>(string mainPath) where T : class
         {
-            throw new Exception();
+            // Each file of the folder below ThisResources whose suffix names a type related to T
+            // is loaded as T, with the log of that load.
+            var path = Path.Combine(ThisResources, mainPath);
+            if (!Directory.Exists(path))
+            {
+                yield return (UCLog.ErrorLog("读取文件失败，目录不存在:\r\n" + path), null);
+                yield break;
+            }
+            foreach (var fileInfo in new DirectoryInfo(path).GetFiles())
+            {
+                if (!IdentifyFileType(fileInfo, out var type) || !(type.IsAssignableFrom(typeof(T)) || typeof(T).IsAssignableFrom(type))) continue;
+                var log = LoadUntiyObject<T>(Path.Combine(path, fileInfo.Name), out var obj);
+                yield return (log, obj as T);
+            }
         }
 
         /// <summary>

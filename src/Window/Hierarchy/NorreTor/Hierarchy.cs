@@ -10,6 +10,7 @@ using UnityEngine;
 
 namespace NorreTor.Window.Hierarchy.NorreTor
 {
+    [InitializeOnLoad]
     public class Hierarchy
     {
         private const string MENU_PATH = "RalneviaLibrary/Hierarchy/HierarchyUIRaycastStateSign";
@@ -21,6 +22,7 @@ namespace NorreTor.Window.Hierarchy.NorreTor
             EditorApplication.hierarchyWindowItemOnGUI += OnHierarchyWindowItemOnGUI;
         }
         
+        [MenuItem(MENU_PATH)]
         private static void ToggleAction()
         {
             bool isEnabled = EditorPrefs.GetBool(EDITOR_PREF_KEY, true);
@@ -29,6 +31,7 @@ namespace NorreTor.Window.Hierarchy.NorreTor
         }
         
         // 验证菜单项状态
+        [MenuItem(MENU_PATH, true)]
         private static bool ToggleActionValidate()
         {
             bool isEnabled = EditorPrefs.GetBool(EDITOR_PREF_KEY, true);

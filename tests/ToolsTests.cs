@@ -1,0 +1,115 @@
+using System.IO;
+using System.Linq;
+using NorreTor.MacroLibrary;
+using RalneviaLibrary.Runtime.Hierarchy;
+using UnityEditor;
+using UnityEngine;
+using Xunit;
+
+public class ToolsTests
+{
+    const string ArrayPath = "Assets/Example2DTextureArray.asset";
+
+    [Fact]
+    public void CreateTextureArraySavesThreeOpaqueSlicesOf32By32()
+    {
+        EditorRun.Run("menu Tools/2DTextureHelp/Create2DTextureArray");
+        var array = AssetDatabase.LoadAssetAtPath<Texture2DArray>(ArrayPath);
+        Assert.Equal((32, 32, 3), (array.width, array.height, array.depth));
+        for (int i = 0; i < 3; i++) Assert.Single(array.GetPixels(i).Distinct(), c => c.a == 1);
+    }
+
+    [Fact]
+    public void MergeSavesTheSelectedImagesAsAppliedSlicesAndNeedsASelection()
+    {
+        File.Delete(ArrayPath);
+        var output = EditorRun.Run("select");
+        output = EditorRun.Run("menu Tools/2DTextureHelp/MergeSelect2DTextureToArray");
+        Assert.Contains("[Error] 没有选中纹理目标", output);
+        Assert.False(File.Exists(ArrayPath));
+
+        WritePng("a.png", 255, 0, 0);
+        WritePng("b.png", 0, 255, 0);
+        EditorRun.Run("select a.png b.png", "menu Tools/2DTextureHelp/MergeSelect2DTextureToArray");
+        var array = AssetDatabase.LoadAssetAtPath<Texture2DArray>(ArrayPath);
+        Assert.Equal(2, array.depth);
+        Assert.Equal(AssetDatabase.LoadAssetAtPath<Texture2D>("a.png").GetPixels(), array.GetPixels(0));
+        Assert.Equal(new Color(0, 1, 0, 1), array.GetPixels(1)[3]);
+    }
+
+    static void WritePng(string path, byte r, byte g, byte b)
+    {
+        using var file = File.Create(path);
+        new StbImageWriteSharp.ImageWriter().WritePng(new byte[] { r, g, b, 255, r, g, b, 255, 0, 0, 255, 255, 0, 0, 255, 255 }, 2, 2, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, file);
+    }
+
+    [Fact]
+    public void HierarchyMenuFlipsTheFlagAndCheckMarkAndTheRowCallbackIsRegistered()
+    {
+        const string menu = "menu RalneviaLibrary/Hierarchy/HierarchyUIRaycastStateSign";
+        Assert.Contains(EditorApplication.hierarchyWindowItemOnGUI.GetInvocationList(), d => d.Method.DeclaringType.Name == "Hierarchy");
+        bool before = EditorPrefs.GetBool("HierarchyRaycastTargetSign_Enabled", true);
+        EditorRun.Run(menu);
+        Assert.Equal(!before, EditorPrefs.GetBool("HierarchyRaycastTargetSign_Enabled", true));
+        Assert.Equal(!before, Menu.GetChecked("RalneviaLibrary/Hierarchy/HierarchyUIRaycastStateSign"));
+        EditorRun.Run(menu);
+        Assert.Equal(before, Menu.GetChecked("RalneviaLibrary/Hierarchy/HierarchyUIRaycastStateSign"));
+    }
+
+    [Fact]
+    public void ExternalFileFindsAssetsBySuffixAndReportsEachMissingCase()
+    {
+        Assert.True(ExternalFile.GetFileType("png", out var type) && type == typeof(Texture));
+        Assert.True(ExternalFile.GetFileType(".PNG", out type) && type == typeof(Texture));
+        Assert.False(ExternalFile.GetFileType(".txt", out type));
+
+        Assert.Contains("目录不存在", ExternalFile.ReadFileInResources<Material>("Render", "Point", out var obj).message);
+        Directory.CreateDirectory(ExternalFile.ThisMaterial);
+        Assert.Contains("文件不存在", ExternalFile.ReadFileInResources<Material>("Render", "Point", out obj).message);
+        File.WriteAllText(Path.Combine(ExternalFile.ThisMaterial, "Point.mat"), "%YAML 1.1");
+        Assert.Contains("没有匹配的文件项目", ExternalFile.ReadFileInResources<Material>("Render", "Line", out obj).message);
+        ExternalFile.ReadFileInResources<Material>("Render", "Point", out obj);
+        Assert.IsType<Material>(obj);
+
+        var all = ExternalFile.ReadFilesInResources<Material>("Render").ToList();
+        Assert.Single(all);
+        Assert.Equal("读取成功", all[0].log.message);
+        Assert.Same(obj, all[0].loadObj);
+    }
+
+    [Fact]
+    public void MovementInspectorCreatesTheChosenModeAndWritesIgnoreTimeScale()
+    {
+        var output = EditorRun.Run("inspect RalneviaLibrary.Runtime.PlayerController.RalneviaCharactorMovementController", "click 忽略时间伸缩", "gui");
+        Assert.Contains("popup 角色控制器模式 = 0 [WalkMovement]", output);
+        Assert.Contains("RalneviaCharactorMovementController.Movement =  (WalkMovement)", output);
+        Assert.Contains("RalneviaCharactorMovementController.IgnoreTimeScale = True", output);
+    }
+
+    [Fact]
+    public void ComponentStatisticsInspectorShowsNoFields()
+    {
+        var output = EditorRun.Run("inspect ComponentStatisticsManagement");
+        Assert.Contains("[inspector ComponentStatisticsManagement]\n[scene ComponentStatisticsManagement]", output.Replace("\r", ""));
+    }
+
+    public class Settings { public float speed = 1; public string title = "a"; public bool on; }
+
+    [Fact]
+    public void DrawCustomPropertiesWritesBackEachPublicFieldAndMarksTheObjectDirty()
+    {
+        var settings = new Settings();
+        var owner = ScriptableObject.CreateInstance<ScriptableObject>();
+        owner.name = "owner";
+        HostInput.Clear();
+        HostInput.QueueType("speed", "2.5");
+        HostInput.QueueType("title", "b");
+        HostInput.QueueClick("on");
+        var trace = new StringWriter();
+        System.Console.SetOut(trace);
+        GUI.changed = false;
+        MacroGUILayout.DrawCustomProperties(settings, owner);
+        Assert.Equal((2.5f, "b", true), (settings.speed, settings.title, settings.on));
+        Assert.Contains("dirty: owner", trace.ToString());
+    }
+}
