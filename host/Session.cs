@@ -16,7 +16,7 @@ namespace Host
         static bool initialised;
         static readonly Assembly Project = Assembly.Load("RalneviaLibrary");
         static Type[] Types => SafeTypes(Project);
-        readonly TextWriter output;
+        TextWriter output;
         readonly List<(UnityEditor.Editor editor, Component target)> editors = new List<(UnityEditor.Editor, Component)>();
         readonly List<(PropertyDrawer drawer, DrawerHolder holder)> drawers = new List<(PropertyDrawer, DrawerHolder)>();
 
@@ -30,6 +30,10 @@ namespace Host
             HostInput.Trace = output.WriteLine;
             if (initialised) return;
             initialised = true;
+            // the Scene view's camera, 10 units in front of the origin, looking down +z
+            var sceneCamera = new GameObject("SceneCamera").AddComponent<Camera>();
+            sceneCamera.transform.position = new Vector3(0, 0, -10);
+            SceneView.lastActiveSceneView = new SceneView { camera = sceneCamera };
             foreach (var t in Types.Where(t => t.IsDefined(typeof(InitializeOnLoadAttribute), false)))
                 System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
             foreach (var m in Types.SelectMany(t => t.GetMethods(All)).Where(m => m.IsStatic && m.IsDefined(typeof(InitializeOnLoadMethodAttribute), false)))
@@ -59,15 +63,21 @@ namespace Host
                 {
                     case "menu": Menu(rest.Trim('"')); break;
                     case "select": Select(words.Skip(1)); break;
-                    case "inspect": Inspect(FindType(words[1])); break;
+                    case "inspect": Inspect(FindType(words[1]), rest.Substring(words[1].Length).Trim()); break;
                     case "drawer": Drawer(words[1], rest.Substring(words[1].Length).Trim()); break;
-                    case "click": HostInput.QueueClick(words[1]); break;
+                    case "click": HostInput.QueueClick(rest.Trim('"')); break;
                     case "type": HostInput.QueueType(words[1], string.Join(" ", words.Skip(2))); break;
                     case "handle":
                         var xyz = words[1].Split(',').Select(s => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
                         HostInput.QueueHandle(new Vector3(xyz[0], xyz[1], xyz[2])); break;
                     case "dialog": HostInput.QueueDialog(words[1] == "yes"); break;
-                    case "gui": Gui(); break;
+                    case "gui":
+                        // gui N: N passes (the scene view repainting while the mouse rests), only the last one printed
+                        for (int i = words.Count > 1 ? int.Parse(words[1]) : 1; i > 1; i--) Quiet(Gui);
+                        Gui(); break;
+                    case "mouse":
+                        var xy = words[1].Split(',').Select(s => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                        HostInput.MousePosition = new Vector2(xy[0], xy[1]); break;
                     case "play": EditorApplication.SetPlaying(true); break;
                     case "stop": EditorApplication.SetPlaying(false); break;
                     case "update": EditorApplication.RaiseUpdate(); break;
@@ -115,10 +125,12 @@ namespace Host
             Selection.RaiseChanged();
         }
 
-        void Inspect(Type type)
+        /// <summary>Opens the component's editor; an optional JSON object sets its serialized members first.</summary>
+        void Inspect(Type type, string json)
         {
             var go = new GameObject(type.Name);
             var target = go.AddComponent(type);
+            SetMembers(target, json);
             EditorUtility.Register(go);
             Selection.activeObject = go;
             var editorType = UnityEditor.Editor.FindEditorType(type) ?? throw new ArgumentException("no [CustomEditor] for " + type.Name);
@@ -137,17 +149,29 @@ namespace Host
             var fieldType = drawerType.GetCustomAttributes<CustomPropertyDrawer>().First(a => a.type.Name == typeName || a.type.FullName == typeName).type;
             var holder = ScriptableObject.CreateInstance<DrawerHolder>();
             holder.value = fieldType == typeof(string) ? "" : Activator.CreateInstance(fieldType);
-            if (json != "")
-                foreach (var p in System.Text.Json.JsonDocument.Parse(json).RootElement.EnumerateObject())
-                {
-                    var f = SerializedObject.Fields(fieldType).First(x => x.Name == p.Name);
-                    f.SetValue(holder.value, System.Text.Json.JsonSerializer.Deserialize(p.Value.GetRawText(), f.FieldType, new System.Text.Json.JsonSerializerOptions { IncludeFields = true }));
-                }
+            SetMembers(holder.value, json);
             var drawer = (PropertyDrawer)Activator.CreateInstance(drawerType);
             drawer.m_FieldInfo = typeof(DrawerHolder).GetField("value");
             output.WriteLine("drawer: " + drawerType.Name + " for " + fieldType.Name);
             drawers.Add((drawer, holder));
             Gui();
+        }
+
+        void Quiet(Action pass)
+        {
+            var (keep, trace) = (output, HostInput.Trace);
+            (output, HostInput.Trace) = (TextWriter.Null, _ => { });
+            try { pass(); } finally { (output, HostInput.Trace) = (keep, trace); }
+        }
+
+        static void SetMembers(object target, string json)
+        {
+            if (json == "") return;
+            foreach (var p in System.Text.Json.JsonDocument.Parse(json).RootElement.EnumerateObject())
+            {
+                var f = SerializedObject.Fields(target.GetType()).First(x => x.Name == p.Name);
+                f.SetValue(target, System.Text.Json.JsonSerializer.Deserialize(p.Value.GetRawText(), f.FieldType, new System.Text.Json.JsonSerializerOptions { IncludeFields = true }));
+            }
         }
 
         /// <summary>One GUI pass of everything open: windows, editors (inspector, scene GUI, gizmos), drawers; then the edited values.</summary>
@@ -164,7 +188,9 @@ namespace Host
                 output.WriteLine("[inspector " + target.GetType().Name + "]");
                 editor.OnInspectorGUI();
                 output.WriteLine("[scene " + target.GetType().Name + "]");
+                Camera.current = SceneView.lastActiveSceneView.camera;
                 editor.GetType().GetMethod("OnSceneGUI", All, null, Type.EmptyTypes, null)?.Invoke(editor, null);
+                Camera.current = null;
                 foreach (var m in Types.SelectMany(t => t.GetMethods(All)).Where(m => m.IsStatic && m.IsDefined(typeof(DrawGizmo), false)))
                 {
                     var ps = m.GetParameters();

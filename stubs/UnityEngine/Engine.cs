@@ -42,6 +42,11 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public Component AddComponent(Type type)
         {
+            // [RequireComponent]: a required Transform kind (RectTransform) replaces the plain Transform, others are added first
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (GetComponent(r.requiredType) != null) continue;
+                else if (typeof(Transform).IsAssignableFrom(r.requiredType)) { components.RemoveAt(0); components.Insert(0, (Component)Activator.CreateInstance(r.requiredType)); components[0].gameObject = this; }
+                else AddComponent(r.requiredType);
             var c = (Component)Activator.CreateInstance(type);
             c.gameObject = this;
             c.name = name;
@@ -85,6 +90,13 @@ namespace UnityEngine
         public Vector2 sizeDelta = new Vector2(100, 100);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public class RequireComponent : Attribute
+    {
+        public Type requiredType;
+        public RequireComponent(Type requiredComponent) { requiredType = requiredComponent; }
     }
 
     public class Behaviour : Component { public bool enabled { get; set; } = true; }

@@ -4,11 +4,12 @@ using RalneviaLibrary.Runtime.Type.Base;
 namespace RalneviaLibrary.Runtime.RalneviaComponent
 {
     /// <summary>UI 矩形样条路径：点以 rectTransform 内的锚点存储</summary>
+    [RequireComponent(typeof(RectTransform))]
     public class RalneviaRectSplinePath : MonoBehaviour
     {
         public RectTransform rectTransform;
         public RalneviaRectSpline ralneviaSpline = new RalneviaRectSpline();
-        public float GizmosPointSize = 10f;
+        public float GizmosPointSize = 0.1f;
         [SerializeField] public bool ControlPoint = true;
 
         public void UpdateRectDepend() { if (rectTransform == null) rectTransform = GetComponent<RectTransform>(); }
