@@ -355,6 +355,7 @@ namespace NorreTor.RalneviaComponent
             if (needRepaint)
             {
                 Repaint();
+                needRepaint = false;
                 if (stayBottom)
                 {
                     scrollChatPosition.y += autoDeclineRate;
@@ -447,8 +448,10 @@ namespace NorreTor.RalneviaComponent
             var ChatRect = Rect.MinMaxRect(position.xMin, position.yMin, position.xMax, position.yMax - typeInRectHeight - BOTTOM_MARGIN);
             GUILayout.BeginArea(ChatRect);
             scrollChatPosition = GUILayout.BeginScrollView(scrollChatPosition, false, true);
-            // Only user and deepseek messages are drawn; any other role, including the seeded
-            // system message and error entries, hits continue and is skipped.
+            // Only user, deepseek and error messages are drawn; any other role, including the
+            // seeded system message, hits continue and is skipped. The send tasks add to the
+            // history under the same lock.
+            lock (chatSystem.ChatContent)
             foreach (var chatMessage in chatSystem.ChatContent)
             {
                 var roleName = $"<b><size=18>{chatSystem.GetRoleName(chatMessage.role)}";
@@ -458,6 +461,7 @@ namespace NorreTor.RalneviaComponent
                         LayoutRightLabel(roleName, GUILayout.Height(chatBoxMargin));
                         break;
                     case ChatRole.deepseek:
+                    case ChatRole.error:
                         GUILayout.Label( $"<color={deepseekColor}>{roleName}",GUILayout.Height(chatBoxMargin));
                         break;
                     default:
@@ -659,8 +663,8 @@ namespace NorreTor.RalneviaComponent
                 {
                     chatError = ex;
                     Debug.LogError($"当前对话发生错误\n{ex}");
-                    // The error entry has the error role, which the chat view skips, and
-                    // auto-sending of logs is turned off so failures do not loop back as new
+                    // The error entry has the error role, which the chat view shows like a reply,
+                    // and auto-sending of logs is turned off so failures do not loop back as new
                     // questions.
                     chatSystem.ChatContent.AddNewChat(ChatRole.error, "当前对话无法响应，可能的原因：网络连接失败；API欠费；用户输入内容超出范围；用户发言不当或其他原因，请查阅手册后再试（自动回复已关闭）\n"+chatError.Message);
                     autoAskChatError = false;
@@ -703,8 +707,9 @@ namespace NorreTor.RalneviaComponent
                 {
                     chatError = ex;
                     Debug.LogError($"当前流式对话发生错误\n{ex}");
-                    // On failure the placeholder reply is overwritten with the error text,
-                    // including the message and stack trace.
+                    // On failure the placeholder reply becomes an error entry holding the error
+                    // text, including the message and stack trace.
+                    message.role = ChatRole.error;
                     message.content = "当前流式对话无法响应，可能的原因：网络连接失败；API欠费；用户输入内容超出范围；用户发言不当或其他原因，请查阅手册后再试（自动回复已关闭）\n" + ex.Message+"\n"+ex.StackTrace;
                     autoAskChatError = false;
                 }

@@ -179,7 +179,11 @@ namespace UnityEditor
             isPlaying = play;
             playModeStateChanged?.Invoke(play ? PlayModeStateChange.EnteredPlayMode : PlayModeStateChange.EnteredEditMode);
         }
-        public static void RaiseUpdate() { var d = delayCall; delayCall = null; d?.Invoke(); update?.Invoke(); }
+        public static void RaiseUpdate()
+        {
+            var d = delayCall; delayCall = null; d?.Invoke(); update?.Invoke();
+            foreach (var w in EditorWindow.OpenWindows.ToArray()) w.GetType().GetMethod("Update", EditorWindow.Flags, null, Type.EmptyTypes, null)?.Invoke(w, null);
+        }
         public static void RaiseHierarchyItem(int instanceID, Rect rect) => hierarchyWindowItemOnGUI?.Invoke(instanceID, rect);
     }
 }
