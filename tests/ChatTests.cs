@@ -26,7 +26,9 @@ public class ChatTests
         int k = KeyField();
         var commands = new[] { "menu RalneviaLibrary/Ralnevia AI Chat", "click API", "gui", $"type #{k} {key}", $"type #{k + 1} {Uri}", "gui", "click Chat" }.ToList();
         for (int i = 0; i < texts.Length; i++)
+        {
             commands.AddRange(new[] { $"type #{k - 1 + 2 * i} {texts[i]}", "click 发送", "gui", "wait 1", "gui" });
+        }
         return EditorRun.Run(commands.ToArray());
     }
 

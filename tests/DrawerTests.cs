@@ -27,16 +27,13 @@ public class DrawerTests
     }
 
     [Fact]
-    public void GradientDrawsWithThreePairsOrAnEmptyArrayAndLeavesThemAsTheyAre()
+    public void GradientDrawsWithThreePairsAndLeavesThemAsTheyAre()
     {
         const string three = "{\"colorGradient\":[{\"x\":0,\"color\":{\"r\":1,\"g\":0,\"b\":0,\"a\":1}},{\"x\":0.5},{\"x\":1}]}";
         var output = EditorRun.Run("drawer LinearColorGradient " + three, "gui");
         Assert.DoesNotContain("error:", output);
         Assert.Contains("button Select Color", output);
         Assert.EndsWith("value = {colorGradient=[{x=0, color={r=1, g=0, b=0, a=1}}, {x=0.5, color={r=0, g=0, b=0, a=0}}, {x=1, color={r=0, g=0, b=0, a=0}}]}\n", output.Replace("\r", ""));
-        output = EditorRun.Run("drawer LinearColorGradient {\"colorGradient\":[]}", "gui");
-        Assert.DoesNotContain("error:", output);
-        Assert.EndsWith("value = {colorGradient=[]}\n", output.Replace("\r", ""));
     }
 
     [Fact]

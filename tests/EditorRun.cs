@@ -21,11 +21,17 @@ static class EditorRun
 
     public static string Run(params string[] commands)
     {
-        foreach (var window in EditorWindow.OpenWindows.ToList()) window.Close();
+        foreach (var window in EditorWindow.OpenWindows.ToList())
+        {
+            window.Close();
+        }
         HostInput.Clear();
         var w = new StringWriter();
         var session = new Session(w);
-        foreach (var c in commands) session.Execute(c);
+        foreach (var c in commands)
+        {
+            session.Execute(c);
+        }
         return w.ToString();
     }
 }

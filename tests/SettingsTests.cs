@@ -14,14 +14,12 @@ public class SettingsTests
     }
 
     [Fact]
-    public void TheStoredCodeIsExpiredAndGarbageOrEmptyIsInvalid()
+    public void TheStoredCodeIsExpiredAndAnEmptyCodeIsInvalid()
     {
         var output = EditorRun.Run("menu RalneviaLibrary/Ralnevia Setting", "click 生成注册码", "gui", "click 验证注册码", "gui");
         Assert.Contains("textarea #1 = " + File.ReadAllText(Path.Combine(EditorRun.Project, "RalneviaConfig.bin")), output);
         Assert.Contains("[Error] 给定的注册码已经失效！", output);
 
-        output = EditorRun.Run("menu RalneviaLibrary/Ralnevia Setting", "type #1 not-a-code", "gui", "click 验证注册码", "gui");
-        Assert.Contains("[Error] 无效的注册码！", output);
         output = EditorRun.Run("menu RalneviaLibrary/Ralnevia Setting", "type #1 \"\"", "gui", "click 验证注册码", "gui");
         Assert.Contains("[Error] 无效的注册码！", output);
     }

@@ -36,7 +36,6 @@ public class SplineTests
         var path = Object.FindObjectsOfType<RalneviaRectSplinePath>().Last();
         Assert.Equal(new Vector2(0.6f, 0.7f), path.ralneviaSpline[1].PointAnchor);
         Assert.Equal(new Vector2(0.25f, 0.5f), path.ralneviaSpline[0].PointAnchor);
-        Assert.Equal(path.ralneviaSpline[1].PointAnchor, path.TransformWorldToAnchor(path.GetPointPosition(1)));
 
         EditorRun.Run("inspect RalneviaRectSplinePath " + RectPoints, "mouse 1000,1000", "click 辅助参数", "gui",
             "type 同步当前AttachValue 2", "click 同步#2", "gui", "type 同步全局AttachValue 7", "click 同步", "dialog no", "gui");

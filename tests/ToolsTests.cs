@@ -16,14 +16,20 @@ public class ToolsTests
         EditorRun.Run("menu Tools/2DTextureHelp/Create2DTextureArray");
         var array = AssetDatabase.LoadAssetAtPath<Texture2DArray>(ArrayPath);
         Assert.Equal((32, 32, 3), (array.width, array.height, array.depth));
-        for (int i = 0; i < 3; i++) Assert.Single(array.GetPixels(i).Distinct(), c => c.a == 1);
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.Single(array.GetPixels(i).Distinct(), c => c.a == 1);
+        }
     }
 
     [Fact]
     public void MergeSavesTheSelectedImagesAsAppliedSlicesAndNeedsASelection()
     {
-        File.Delete(ArrayPath);
         var output = EditorRun.Run("select");
+        if (File.Exists(ArrayPath))
+        {
+            File.Delete(ArrayPath);
+        }
         output = EditorRun.Run("menu Tools/2DTextureHelp/MergeSelect2DTextureToArray");
         Assert.Contains("[Error] 没有选中纹理目标", output);
         Assert.False(File.Exists(ArrayPath));
@@ -47,13 +53,14 @@ public class ToolsTests
     public void HierarchyMenuFlipsTheFlagAndCheckMarkAndTheRowCallbackIsRegistered()
     {
         const string menu = "menu RalneviaLibrary/Hierarchy/HierarchyUIRaycastStateSign";
+        const string checkMark = "menu checked: RalneviaLibrary/Hierarchy/HierarchyUIRaycastStateSign = ";
+        var output = EditorRun.Run(menu);
         Assert.Contains(EditorApplication.hierarchyWindowItemOnGUI.GetInvocationList(), d => d.Method.DeclaringType.Name == "Hierarchy");
-        bool before = EditorPrefs.GetBool("HierarchyRaycastTargetSign_Enabled", true);
-        EditorRun.Run(menu);
-        Assert.Equal(!before, EditorPrefs.GetBool("HierarchyRaycastTargetSign_Enabled", true));
-        Assert.Equal(!before, Menu.GetChecked("RalneviaLibrary/Hierarchy/HierarchyUIRaycastStateSign"));
-        EditorRun.Run(menu);
-        Assert.Equal(before, Menu.GetChecked("RalneviaLibrary/Hierarchy/HierarchyUIRaycastStateSign"));
+        bool flag = EditorPrefs.GetBool("HierarchyRaycastTargetSign_Enabled", true);
+        Assert.EndsWith(checkMark + flag + "\n", output.Replace("\r", ""));
+        output = EditorRun.Run(menu);
+        Assert.Equal(!flag, EditorPrefs.GetBool("HierarchyRaycastTargetSign_Enabled", true));
+        Assert.EndsWith(checkMark + !flag + "\n", output.Replace("\r", ""));
     }
 
     [Fact]
@@ -63,11 +70,13 @@ public class ToolsTests
         Assert.True(ExternalFile.GetFileType(".PNG", out type) && type == typeof(Texture));
         Assert.False(ExternalFile.GetFileType(".txt", out type));
 
+        var render = Path.Combine(EditorRun.Project, ExternalFile.ThisMaterial);
         Assert.Contains("目录不存在", ExternalFile.ReadFileInResources<Material>("Render", "Point", out var obj).message);
-        Directory.CreateDirectory(ExternalFile.ThisMaterial);
+        Directory.CreateDirectory(render);
         Assert.Contains("文件不存在", ExternalFile.ReadFileInResources<Material>("Render", "Point", out obj).message);
-        File.WriteAllText(Path.Combine(ExternalFile.ThisMaterial, "Point.mat"), "%YAML 1.1");
+        File.WriteAllText(Path.Combine(render, "Point.mat"), "%YAML 1.1");
         Assert.Contains("没有匹配的文件项目", ExternalFile.ReadFileInResources<Material>("Render", "Line", out obj).message);
+        Assert.Equal("读取文件失败，没有匹配的文件项目", ExternalFile.ReadFileInResources<Texture2D>("Render", "Point", out obj).message);
         ExternalFile.ReadFileInResources<Material>("Render", "Point", out obj);
         Assert.IsType<Material>(obj);
 
@@ -87,13 +96,18 @@ public class ToolsTests
     }
 
     [Fact]
-    public void ComponentStatisticsInspectorShowsNoFields()
+    public void ComponentStatisticsOpensItsOwnInspector()
     {
         var output = EditorRun.Run("inspect ComponentStatisticsManagement");
-        Assert.Contains("[inspector ComponentStatisticsManagement]\n[scene ComponentStatisticsManagement]", output.Replace("\r", ""));
+        Assert.Contains("editor: ComponentStatisticsManagementEditor for ComponentStatisticsManagement", output);
     }
 
-    public class Settings { public float speed = 1; public string title = "a"; public bool on; }
+    public class Settings
+    {
+        public float speed = 1;
+        public string title = "a";
+        public bool on;
+    }
 
     [Fact]
     public void DrawCustomPropertiesWritesBackEachPublicFieldAndMarksTheObjectDirty()
@@ -106,9 +120,17 @@ public class ToolsTests
         HostInput.QueueType("title", "b");
         HostInput.QueueClick("on");
         var trace = new StringWriter();
+        var console = System.Console.Out;
         System.Console.SetOut(trace);
         GUI.changed = false;
-        MacroGUILayout.DrawCustomProperties(settings, owner);
+        try
+        {
+            MacroGUILayout.DrawCustomProperties(settings, owner);
+        }
+        finally
+        {
+            System.Console.SetOut(console);
+        }
         Assert.Equal((2.5f, "b", true), (settings.speed, settings.title, settings.on));
         Assert.Contains("dirty: owner", trace.ToString());
     }

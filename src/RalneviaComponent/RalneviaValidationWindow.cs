@@ -208,8 +208,9 @@ namespace NorreTor.RalneviaComponent
 
         private void OnGUISet_FileCodeShowAndGen()
         {
-            // With the matching password, this builds a new record limited to startTick through
-            // endTick at RalneviaVersion and encrypts it. Without the password, it instead loads the
+            // With the matching password, this builds a new record for the target machine (the one
+            // whose code was verified last) limited to startTick through endTick at RalneviaVersion
+            // and encrypts it. Without the password, it instead loads the
             // project's stored code into the text area so it can be copied.
             if (GUILayout.Button("生成注册码"))
             {
@@ -218,6 +219,7 @@ namespace NorreTor.RalneviaComponent
                     var v = new RalneviaValidation();
                     v.LocalMID.PermissionStartTime = startTick;
                     v.LocalMID.PermissionEndTime = endTick;
+                    v.LocalMID.MachineName = otherMachineName;
                     v.LocalMID.SetVersion(RalneviaVersion);
                     localFileCode = RalneviaValidation.GetCryptographic(v, keyCode);
                 }

@@ -124,7 +124,10 @@ namespace RalneviaLibrary.Runtime.Hierarchy
             }
             foreach (var fileInfo in new DirectoryInfo(path).GetFiles())
             {
-                if (!IdentifyFileType(fileInfo, out var type) || !(type.IsAssignableFrom(typeof(T)) || typeof(T).IsAssignableFrom(type))) continue;
+                if (!IdentifyFileType(fileInfo, out var type) || !(type.IsAssignableFrom(typeof(T)) || typeof(T).IsAssignableFrom(type)))
+                {
+                    continue;
+                }
                 var log = LoadUntiyObject<T>(Path.Combine(path, fileInfo.Name), out var obj);
                 yield return (log, obj as T);
             }
@@ -172,7 +175,7 @@ namespace RalneviaLibrary.Runtime.Hierarchy
 
             // Suffixes are tried in table order and the first asset found wins: for Texture with
             // both Point.png and Point.jpg present, the .png is returned.
-            foreach (var includedSuffix in includedSuffixes)
+            foreach (var includedSuffix in includedSuffixes ?? new string[0])
             {
                 obj = AssetDatabase.LoadAssetAtPath(testPath + includedSuffix, typeof(T));
                 if (obj != null) return UCLog.Log("文件读取成功");
