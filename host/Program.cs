@@ -8,9 +8,17 @@ namespace Host
         static void Main(string[] args)
         {
             var session = new Session(Console.Out);
-            foreach (var a in args) session.Execute(a);
+            foreach (var a in args)
+            {
+                session.Execute(a);
+            }
             if (Console.IsInputRedirected || args.Length == 0)
-                for (string line; (line = Console.ReadLine()) != null;) session.Execute(line);
+            {
+                for (string line; (line = Console.ReadLine()) != null;)
+                {
+                    session.Execute(line);
+                }
+            }
         }
     }
 }

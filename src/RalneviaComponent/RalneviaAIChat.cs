@@ -452,25 +452,27 @@ namespace NorreTor.RalneviaComponent
             // seeded system message, hits continue and is skipped. The send tasks add to the
             // history under the same lock.
             lock (chatSystem.ChatContent)
-            foreach (var chatMessage in chatSystem.ChatContent)
             {
-                var roleName = $"<b><size=18>{chatSystem.GetRoleName(chatMessage.role)}";
-                switch (chatMessage.role)
+                foreach (var chatMessage in chatSystem.ChatContent)
                 {
-                    case ChatRole.user:
-                        LayoutRightLabel(roleName, GUILayout.Height(chatBoxMargin));
-                        break;
-                    case ChatRole.deepseek:
-                    case ChatRole.error:
-                        GUILayout.Label( $"<color={deepseekColor}>{roleName}",GUILayout.Height(chatBoxMargin));
-                        break;
-                    default:
-                        continue;
+                    var roleName = $"<b><size=18>{chatSystem.GetRoleName(chatMessage.role)}";
+                    switch (chatMessage.role)
+                    {
+                        case ChatRole.user:
+                            LayoutRightLabel(roleName, GUILayout.Height(chatBoxMargin));
+                            break;
+                        case ChatRole.deepseek:
+                        case ChatRole.error:
+                            GUILayout.Label( $"<color={deepseekColor}>{roleName}",GUILayout.Height(chatBoxMargin));
+                            break;
+                        default:
+                            continue;
+                    }
+                    // Content is shown in a TextField whose returned text is discarded, so edits made
+                    // in the view do not change the message.
+                    GUILayout.TextField(chatMessage.content, GUILayout.ExpandHeight(true), GUILayout.MaxWidth(ChatRect.width-scrollBarWidth));
+                    GUILayout.Space(chatBoxMargin);
                 }
-                // Content is shown in a TextField whose returned text is discarded, so edits made
-                // in the view do not change the message.
-                GUILayout.TextField(chatMessage.content, GUILayout.ExpandHeight(true), GUILayout.MaxWidth(ChatRect.width-scrollBarWidth));
-                GUILayout.Space(chatBoxMargin);
             }
             scrollMaxPosition.x=scrollChatPosition.x;
             // Records the largest vertical scroll offset reached so far.

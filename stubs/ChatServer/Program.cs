@@ -15,12 +15,16 @@ namespace ChatServer
     {
         public static void Main(string[] args)
         {
-            var listener = Start("http://localhost:" + (args.Length > 0 ? args[0] : "5005") + "/", args.Length > 1 ? args[1] : "sk-local");
+            var port = args.Length > 0 ? args[0] : "5005";
+            var key = args.Length > 1 ? args[1] : "sk-local";
+            var listener = Start("http://localhost:" + port + "/", key);
             Console.WriteLine("chat server listening on " + listener.Prefixes.First() + " (Ctrl+C stops)");
             Task.Delay(-1).Wait();
         }
 
-        /// <summary>Starts answering POSTs at prefix; requests must carry "Authorization: Bearer KEY".</summary>
+        /// <summary>
+        /// Starts answering POSTs at prefix; requests must carry "Authorization: Bearer KEY".
+        /// </summary>
         public static HttpListener Start(string prefix, string key)
         {
             var listener = new HttpListener();
@@ -31,7 +35,14 @@ namespace ChatServer
                 while (listener.IsListening)
                 {
                     HttpListenerContext context;
-                    try { context = await listener.GetContextAsync(); } catch (Exception) { return; }
+                    try
+                    {
+                        context = await listener.GetContextAsync();
+                    }
+                    catch (Exception)
+                    {
+                        return;
+                    }
                     _ = Task.Run(() => Answer(context, key));
                 }
             });
@@ -51,17 +62,32 @@ namespace ChatServer
                 using var body = JsonDocument.Parse(new StreamReader(context.Request.InputStream).ReadToEnd());
                 var messages = body.RootElement.GetProperty("messages").EnumerateArray().ToList();
                 var lastUser = messages.LastOrDefault(m => m.GetProperty("role").GetString() == "user");
-                var reply = $"收到 {messages.Count} 条消息，最后一条：{(lastUser.ValueKind == JsonValueKind.Undefined ? "" : lastUser.GetProperty("content").GetString())}";
+                var lastText = lastUser.ValueKind == JsonValueKind.Undefined ? "" : lastUser.GetProperty("content").GetString();
+                var reply = $"收到 {messages.Count} 条消息，最后一条：{lastText}";
                 bool stream = body.RootElement.TryGetProperty("stream", out var s) && s.GetBoolean();
                 if (!stream)
                 {
-                    Write(response, 200, "application/json", JsonSerializer.Serialize(new { id = "local", @object = "chat.completion", choices = new[] { new { index = 0, message = new { role = "assistant", content = reply }, finish_reason = "stop" } } }));
+                    var completion = new
+                    {
+                        id = "local",
+                        @object = "chat.completion",
+                        choices = new[] { new { index = 0, message = new { role = "assistant", content = reply }, finish_reason = "stop" } },
+                    };
+                    Write(response, 200, "application/json", JsonSerializer.Serialize(completion));
                     return;
                 }
                 var sse = new StringBuilder();
                 var words = reply.Split(' ');
                 for (int i = 0; i < words.Length; i++)
-                    sse.Append("data: ").Append(JsonSerializer.Serialize(new { id = "local", @object = "chat.completion.chunk", choices = new[] { new { index = 0, delta = new { content = (i == 0 ? "" : " ") + words[i] } } } })).Append("\n\n");
+                {
+                    var chunk = new
+                    {
+                        id = "local",
+                        @object = "chat.completion.chunk",
+                        choices = new[] { new { index = 0, delta = new { content = (i == 0 ? "" : " ") + words[i] } } },
+                    };
+                    sse.Append("data: ").Append(JsonSerializer.Serialize(chunk)).Append("\n\n");
+                }
                 sse.Append("data: [DONE]\n\n");
                 Write(response, 200, "text/event-stream", sse.ToString());
             }

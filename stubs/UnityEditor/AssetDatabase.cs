@@ -7,24 +7,38 @@ using UnityEngine;
 
 namespace UnityEditor
 {
-    public enum ImportAssetOptions { Default = 0, ForceUpdate = 1, ForceSynchronousImport = 8 }
-
     public static class AssetDatabase
     {
         static readonly Dictionary<string, UnityEngine.Object> loaded = new Dictionary<string, UnityEngine.Object>();
         static string Norm(string p) => p.Replace('\\', '/');
 
-        /// <summary>Writes the asset to a real file: first line its type, then its serialized fields as JSON.</summary>
+        /// <summary>
+        /// Writes the asset to a real file: first line its type, then its serialized fields as JSON.
+        /// </summary>
         public static void CreateAsset(UnityEngine.Object asset, string path)
         {
             path = Norm(path);
             var dir = Path.GetDirectoryName(path);
-            if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
+            if (!string.IsNullOrEmpty(dir))
+            {
+                Directory.CreateDirectory(dir);
+            }
             var fields = SerializedObject.Fields(asset.GetType()).ToDictionary(f => f.Name, f => f.GetValue(asset));
             // a texture array keeps the pixels it was last applied with
-            if (asset is Texture2DArray array) fields = new Dictionary<string, object> { ["width"] = array.width, ["height"] = array.height, ["format"] = array.format,
-                ["slices"] = Enumerable.Range(0, array.depth).Select(array.GetPixels).ToArray() };
-            File.WriteAllText(path, asset.GetType().AssemblyQualifiedName + "\n" + System.Text.Json.JsonSerializer.Serialize(fields, new System.Text.Json.JsonSerializerOptions { IncludeFields = true }));
+            if (asset is Texture2DArray array)
+            {
+                fields = new Dictionary<string, object>
+                {
+                    ["width"] = array.width,
+                    ["height"] = array.height,
+                    ["format"] = array.format,
+                    ["slices"] = Enumerable.Range(0, array.depth).Select(array.GetPixels).ToArray(),
+                };
+            }
+            File.WriteAllText(
+                path,
+                asset.GetType().AssemblyQualifiedName + "\n"
+                    + System.Text.Json.JsonSerializer.Serialize(fields, new System.Text.Json.JsonSerializerOptions { IncludeFields = true }));
             loaded[path] = asset;
             asset.name = Path.GetFileNameWithoutExtension(path);
             Console.WriteLine("asset created: " + path);
@@ -40,98 +54,126 @@ namespace UnityEditor
                 if (t == typeof(Texture2DArray))
                 {
                     using var doc = System.Text.Json.JsonDocument.Parse(lines[1]);
-                    var slices = System.Text.Json.JsonSerializer.Deserialize<Color[][]>(doc.RootElement.GetProperty("slices"), new System.Text.Json.JsonSerializerOptions { IncludeFields = true });
-                    var array = new Texture2DArray(doc.RootElement.GetProperty("width").GetInt32(), doc.RootElement.GetProperty("height").GetInt32(), slices.Length, (TextureFormat)doc.RootElement.GetProperty("format").GetInt32(), false);
-                    for (int i = 0; i < slices.Length; i++) array.SetPixels(slices[i], i);
+                    var slices = System.Text.Json.JsonSerializer.Deserialize<Color[][]>(
+                        doc.RootElement.GetProperty("slices"),
+                        new System.Text.Json.JsonSerializerOptions { IncludeFields = true });
+                    var array = new Texture2DArray(
+                        doc.RootElement.GetProperty("width").GetInt32(),
+                        doc.RootElement.GetProperty("height").GetInt32(),
+                        slices.Length,
+                        (TextureFormat)doc.RootElement.GetProperty("format").GetInt32(),
+                        false);
+                    for (int i = 0; i < slices.Length; i++)
+                    {
+                        array.SetPixels(slices[i], i);
+                    }
                     array.Apply();
                     o = array;
                 }
                 else if (t != null && typeof(UnityEngine.Object).IsAssignableFrom(t))
                 {
-                    o = typeof(ScriptableObject).IsAssignableFrom(t) ? ScriptableObject.CreateInstance(t) : (UnityEngine.Object)Activator.CreateInstance(t);
+                    o = typeof(ScriptableObject).IsAssignableFrom(t)
+                        ? ScriptableObject.CreateInstance(t)
+                        : (UnityEngine.Object)Activator.CreateInstance(t);
                     using var doc = System.Text.Json.JsonDocument.Parse(lines[1]);
                     foreach (var f in SerializedObject.Fields(t))
+                    {
                         if (doc.RootElement.TryGetProperty(f.Name, out var v))
-                            f.SetValue(o, System.Text.Json.JsonSerializer.Deserialize(v, f.FieldType, new System.Text.Json.JsonSerializerOptions { IncludeFields = true }));
+                        {
+                            f.SetValue(o, System.Text.Json.JsonSerializer.Deserialize(
+                                v,
+                                f.FieldType,
+                                new System.Text.Json.JsonSerializerOptions { IncludeFields = true }));
+                        }
+                    }
                 }
-                else if (assetPath.EndsWith(".mat", StringComparison.OrdinalIgnoreCase)) o = new Material(Shader.Find("Standard"));
+                else if (assetPath.EndsWith(".mat", StringComparison.OrdinalIgnoreCase))
+                {
+                    o = new Material(Shader.Find("Standard"));
+                }
                 else if (new[] { ".png", ".jpg", ".jpeg" }.Contains(Path.GetExtension(assetPath).ToLowerInvariant()))
                 {
                     // an image file: decoded RGBA, rows bottom-up as Unity keeps them
                     StbImageSharp.StbImage.stbi_set_flip_vertically_on_load(1);
-                    var image = StbImageSharp.ImageResult.FromMemory(File.ReadAllBytes(assetPath), StbImageSharp.ColorComponents.RedGreenBlueAlpha);
+                    var image = StbImageSharp.ImageResult.FromMemory(
+                        File.ReadAllBytes(assetPath),
+                        StbImageSharp.ColorComponents.RedGreenBlueAlpha);
                     var texture = new Texture2D(image.Width, image.Height, TextureFormat.RGBA32, false);
-                    texture.SetPixels32(Enumerable.Range(0, image.Width * image.Height).Select(i => new Color32(image.Data[4 * i], image.Data[4 * i + 1], image.Data[4 * i + 2], image.Data[4 * i + 3])).ToArray());
+                    texture.SetPixels32(Enumerable.Range(0, image.Width * image.Height)
+                        .Select(i => new Color32(image.Data[4 * i], image.Data[4 * i + 1], image.Data[4 * i + 2], image.Data[4 * i + 3]))
+                        .ToArray());
                     texture.Apply();
                     o = texture;
                 }
-                if (o != null) { o.name = Path.GetFileNameWithoutExtension(assetPath); loaded[assetPath] = o; }
+                if (o != null)
+                {
+                    o.name = Path.GetFileNameWithoutExtension(assetPath);
+                    loaded[assetPath] = o;
+                }
             }
             return o != null && type.IsInstanceOfType(o) ? o : null;
         }
         public static T LoadAssetAtPath<T>(string assetPath) where T : UnityEngine.Object => (T)LoadAssetAtPath(assetPath, typeof(T));
         public static UnityEngine.Object LoadMainAssetAtPath(string assetPath) => LoadAssetAtPath(assetPath, typeof(UnityEngine.Object));
 
-        /// <summary>Sub-assets of the file; the stand-in's assets have none beside the main one.</summary>
+        /// <summary>
+        /// Sub-assets of the file; the stand-in's assets have none beside the main one.
+        /// </summary>
         public static UnityEngine.Object[] LoadAllAssetRepresentationsAtPath(string assetPath) => new UnityEngine.Object[0];
-        public static UnityEngine.Object[] LoadAllAssetsAtPath(string assetPath) { var o = LoadMainAssetAtPath(assetPath); return o == null ? new UnityEngine.Object[0] : new[] { o }; }
 
-        public static string GetAssetPath(UnityEngine.Object assetObject) => loaded.FirstOrDefault(p => p.Value == assetObject).Key ?? "";
-        /// <summary>The stand-in's GUID of an asset is its path.</summary>
+        /// <summary>
+        /// The stand-in's GUID of an asset is its path.
+        /// </summary>
         public static string GUIDToAssetPath(string guid) => guid;
-        public static string AssetPathToGUID(string path) => path;
-        public static bool IsValidFolder(string path) => Directory.Exists(path);
-        public static string CreateFolder(string parentFolder, string newFolderName) { Directory.CreateDirectory(Path.Combine(parentFolder, newFolderName)); return Norm(Path.Combine(parentFolder, newFolderName)); }
-        public static bool DeleteAsset(string path) { loaded.Remove(Norm(path)); if (!File.Exists(path)) return false; File.Delete(path); return true; }
-        public static void ImportAsset(string path) { }
-        public static void ImportAsset(string path, ImportAssetOptions options) { }
-        public static void SaveAssets() { }
-        public static void Refresh() { }
-        public static void Refresh(ImportAssetOptions options) { }
-        /// <summary>Registers an object the host loaded from a file (e.g. a selected image).</summary>
-        public static void Register(string path, UnityEngine.Object o) => loaded[Norm(path)] = o;
     }
 
-    /// <summary>Menu check marks, kept per path.</summary>
+    /// <summary>
+    /// Menu check marks: each change is printed.
+    /// </summary>
     public static class Menu
     {
-        static readonly Dictionary<string, bool> check = new Dictionary<string, bool>();
-        public static void SetChecked(string menuPath, bool isChecked) { check[menuPath] = isChecked; Console.WriteLine("menu checked: " + menuPath + " = " + isChecked); }
-        public static bool GetChecked(string menuPath) => check.TryGetValue(menuPath, out var c) && c;
+        public static void SetChecked(string menuPath, bool isChecked) => Console.WriteLine("menu checked: " + menuPath + " = " + isChecked);
     }
 
     public static class EditorPrefs
     {
-        /// <summary>Persists in EditorPrefs.txt in the working directory (key=value per line).</summary>
+        /// <summary>
+        /// Persists in EditorPrefs.txt in the working directory (key=value per line).
+        /// </summary>
         public static string FilePath = "EditorPrefs.txt";
-        static Dictionary<string, string> Load() => File.Exists(FilePath) ? File.ReadAllLines(FilePath).Select(l => l.Split('=', 2)).Where(a => a.Length == 2).ToDictionary(a => a[0], a => a[1]) : new Dictionary<string, string>();
-        static void Save(string key, string value) { var d = Load(); d[key] = value; File.WriteAllLines(FilePath, d.Select(p => p.Key + "=" + p.Value)); }
+        static Dictionary<string, string> Load() => File.Exists(FilePath)
+            ? File.ReadAllLines(FilePath).Select(l => l.Split('=', 2)).Where(a => a.Length == 2).ToDictionary(a => a[0], a => a[1])
+            : new Dictionary<string, string>();
+        static void Save(string key, string value)
+        {
+            var d = Load();
+            d[key] = value;
+            File.WriteAllLines(FilePath, d.Select(p => p.Key + "=" + p.Value));
+        }
         static string Get(string key) => Load().TryGetValue(key, out var v) ? v : null;
         public static bool GetBool(string key, bool defaultValue = false) => Get(key) is string v ? bool.Parse(v) : defaultValue;
         public static void SetBool(string key, bool value) => Save(key, value.ToString());
-        public static int GetInt(string key, int defaultValue = 0) => Get(key) is string v ? int.Parse(v) : defaultValue;
-        public static void SetInt(string key, int value) => Save(key, value.ToString());
-        public static float GetFloat(string key, float defaultValue = 0) => Get(key) is string v ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
-        public static void SetFloat(string key, float value) => Save(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        public static string GetString(string key, string defaultValue = "") => Get(key) ?? defaultValue;
-        public static void SetString(string key, string value) => Save(key, value);
-        public static bool HasKey(string key) => Get(key) != null;
-        public static void DeleteKey(string key) { var d = Load(); d.Remove(key); File.WriteAllLines(FilePath, d.Select(p => p.Key + "=" + p.Value)); }
     }
 
     [Flags]
-    public enum SelectionMode { Unfiltered = 0, TopLevel = 1, Deep = 2, ExcludePrefab = 4, Editable = 8, Assets = 16, DeepAssets = 32 }
+    public enum SelectionMode
+    {
+        DeepAssets = 32,
+    }
 
     public static class Selection
     {
         public static UnityEngine.Object[] objects = new UnityEngine.Object[0];
-        /// <summary>Paths of the selected assets (the stand-in's GUIDs are paths).</summary>
+        /// <summary>
+        /// Paths of the selected assets (the stand-in's GUIDs are paths).
+        /// </summary>
         public static string[] assetGUIDs = new string[0];
-        public static UnityEngine.Object activeObject { get => objects.FirstOrDefault(); set => objects = value == null ? new UnityEngine.Object[0] : new[] { value }; }
-        public static GameObject activeGameObject { get => activeObject as GameObject; set => activeObject = value; }
-        public static Transform activeTransform => activeGameObject?.transform;
+        public static UnityEngine.Object activeObject
+        {
+            get => objects.FirstOrDefault();
+            set => objects = value == null ? new UnityEngine.Object[0] : new[] { value };
+        }
         public static UnityEngine.Object[] GetFiltered(Type type, SelectionMode mode) => objects.Where(type.IsInstanceOfType).ToArray();
-        public static T[] GetFiltered<T>(SelectionMode mode) => objects.OfType<T>().ToArray();
         public static event Action selectionChanged;
         public static void RaiseChanged() => selectionChanged?.Invoke();
     }
@@ -139,26 +181,35 @@ namespace UnityEditor
     public static class EditorUtility
     {
         static readonly Dictionary<int, UnityEngine.Object> ids = new Dictionary<int, UnityEngine.Object>();
-        /// <summary>Host side: gives the object an instance id InstanceIDToObject finds.</summary>
-        public static int Register(UnityEngine.Object o) { int id = System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(o); ids[id] = o; return id; }
+        /// <summary>
+        /// Host side: gives the object an instance id InstanceIDToObject finds.
+        /// </summary>
+        public static int Register(UnityEngine.Object o)
+        {
+            int id = System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(o);
+            ids[id] = o;
+            return id;
+        }
         public static UnityEngine.Object InstanceIDToObject(int instanceID) => ids.TryGetValue(instanceID, out var o) ? o : null;
         public static void SetDirty(UnityEngine.Object target) => Console.WriteLine("dirty: " + target?.name);
-        public static bool DisplayDialog(string title, string message, string ok) => DisplayDialog(title, message, ok, "");
-        /// <summary>Answers from the host's queued dialog answers; cancel when none queued.</summary>
+        /// <summary>
+        /// Answers from the host's queued dialog answers; cancel when none queued.
+        /// </summary>
         public static bool DisplayDialog(string title, string message, string ok, string cancel)
         {
             bool yes = HostInput.NextDialog();
             HostInput.Trace("dialog \"" + title + "\": " + message + " -> " + (yes ? ok : cancel));
             return yes;
         }
-        public static int DisplayDialogComplex(string title, string message, string ok, string cancel, string alt) => DisplayDialog(title, message, ok, cancel) ? 0 : 1;
-        public static void DisplayProgressBar(string title, string info, float progress) { }
-        public static void ClearProgressBar() { }
-        public static string SaveFilePanel(string title, string directory, string defaultName, string extension) => Path.Combine(directory ?? "", defaultName + "." + extension);
-        public static string OpenFilePanel(string title, string directory, string extension) => "";
     }
 
-    public enum PlayModeStateChange { EnteredEditMode, ExitingEditMode, EnteredPlayMode, ExitingPlayMode }
+    public enum PlayModeStateChange
+    {
+        EnteredEditMode,
+        ExitingEditMode,
+        EnteredPlayMode,
+        ExitingPlayMode,
+    }
 
     public static class EditorApplication
     {
@@ -169,10 +220,10 @@ namespace UnityEditor
         public static CallbackFunction delayCall;
         public static HierarchyWindowItemCallback hierarchyWindowItemOnGUI;
         public static bool isPlaying { get; private set; }
-        public static double timeSinceStartup => (DateTime.Now - System.Diagnostics.Process.GetCurrentProcess().StartTime).TotalSeconds;
-        public static void RepaintHierarchyWindow() { }
 
-        /// <summary>Host side: play / stop raise the two play-mode changes each.</summary>
+        /// <summary>
+        /// Host side: play / stop raise the two play-mode changes each.
+        /// </summary>
         public static void SetPlaying(bool play)
         {
             playModeStateChanged?.Invoke(play ? PlayModeStateChange.ExitingEditMode : PlayModeStateChange.ExitingPlayMode);
@@ -181,20 +232,31 @@ namespace UnityEditor
         }
         public static void RaiseUpdate()
         {
-            var d = delayCall; delayCall = null; d?.Invoke(); update?.Invoke();
-            foreach (var w in EditorWindow.OpenWindows.ToArray()) w.GetType().GetMethod("Update", EditorWindow.Flags, null, Type.EmptyTypes, null)?.Invoke(w, null);
+            var d = delayCall;
+            delayCall = null;
+            d?.Invoke();
+            update?.Invoke();
+            foreach (var w in EditorWindow.OpenWindows.ToArray())
+            {
+                w.GetType().GetMethod("Update", EditorWindow.Flags, null, Type.EmptyTypes, null)?.Invoke(w, null);
+            }
         }
-        public static void RaiseHierarchyItem(int instanceID, Rect rect) => hierarchyWindowItemOnGUI?.Invoke(instanceID, rect);
     }
 }
 
 namespace UnityEditor.PackageManager
 {
-    public class PackageInfo { public string name; public string version; }
-    public enum StatusCode { InProgress, Success, Failure }
+    public class PackageInfo
+    {
+        public string name;
+        public string version;
+    }
+
     public static class Client
     {
-        /// <summary>Answers from Packages/manifest.json of the working directory.</summary>
+        /// <summary>
+        /// Answers from Packages/manifest.json of the working directory.
+        /// </summary>
         public static Requests.ListRequest List(bool offlineMode = false, bool includeIndirectDependencies = false)
         {
             var list = new List<PackageInfo>();
@@ -202,15 +264,24 @@ namespace UnityEditor.PackageManager
             {
                 using var doc = System.Text.Json.JsonDocument.Parse(File.ReadAllText("Packages/manifest.json"));
                 if (doc.RootElement.TryGetProperty("dependencies", out var deps))
-                    foreach (var p in deps.EnumerateObject()) list.Add(new PackageInfo { name = p.Name, version = p.Value.ToString() });
+                {
+                    foreach (var p in deps.EnumerateObject())
+                    {
+                        list.Add(new PackageInfo { name = p.Name, version = p.Value.ToString() });
+                    }
+                }
             }
             return new Requests.ListRequest { Result = new PackageCollection(list) };
         }
     }
+
     public class PackageCollection : IEnumerable<PackageInfo>
     {
         readonly List<PackageInfo> items;
-        public PackageCollection(List<PackageInfo> items) { this.items = items; }
+        public PackageCollection(List<PackageInfo> items)
+        {
+            this.items = items;
+        }
         public IEnumerator<PackageInfo> GetEnumerator() => items.GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => items.GetEnumerator();
     }
@@ -218,7 +289,19 @@ namespace UnityEditor.PackageManager
 
 namespace UnityEditor.PackageManager.Requests
 {
-    public class Request { public bool IsCompleted => true; public StatusCode Status => StatusCode.Success; public Error Error => null; }
-    public class Error { public string message; }
-    public class ListRequest : Request { public PackageCollection Result { get; internal set; } }
+    public class Request
+    {
+        public bool IsCompleted => true;
+        public Error Error => null;
+    }
+
+    public class Error
+    {
+        public string message;
+    }
+
+    public class ListRequest : Request
+    {
+        public PackageCollection Result { get; internal set; }
+    }
 }

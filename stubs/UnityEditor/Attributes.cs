@@ -6,45 +6,68 @@ namespace UnityEditor
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public sealed class MenuItem : Attribute
     {
-        public string menuItem; public bool validate; public int priority;
-        public MenuItem(string itemName) : this(itemName, false) { }
-        public MenuItem(string itemName, bool isValidateFunction) : this(itemName, isValidateFunction, 1000) { }
-        public MenuItem(string itemName, bool isValidateFunction, int priority) { menuItem = itemName; validate = isValidateFunction; this.priority = priority; }
+        public string menuItem;
+        public bool validate;
+        public int priority;
+        public MenuItem(string itemName) : this(itemName, false)
+        {
+        }
+        public MenuItem(string itemName, bool isValidateFunction) : this(itemName, isValidateFunction, 1000)
+        {
+        }
+        public MenuItem(string itemName, bool isValidateFunction, int priority)
+        {
+            menuItem = itemName;
+            validate = isValidateFunction;
+            this.priority = priority;
+        }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class CustomEditor : Attribute
     {
-        public Type inspectedType; public bool editorForChildClasses;
-        public CustomEditor(Type inspectedType) { this.inspectedType = inspectedType; }
-        public CustomEditor(Type inspectedType, bool editorForChildClasses) { this.inspectedType = inspectedType; this.editorForChildClasses = editorForChildClasses; }
+        public Type inspectedType;
+        public bool editorForChildClasses;
+        public CustomEditor(Type inspectedType)
+        {
+            this.inspectedType = inspectedType;
+        }
     }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class CanEditMultipleObjects : Attribute { }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class CustomPropertyDrawer : Attribute
     {
-        public Type type; public bool useForChildren;
-        public CustomPropertyDrawer(Type type) { this.type = type; }
-        public CustomPropertyDrawer(Type type, bool useForChildren) { this.type = type; this.useForChildren = useForChildren; }
+        public Type type;
+        public CustomPropertyDrawer(Type type)
+        {
+            this.type = type;
+        }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
-    public class InitializeOnLoadAttribute : Attribute { }
+    public class InitializeOnLoadAttribute : Attribute
+    {
+    }
 
     [AttributeUsage(AttributeTargets.Method)]
-    public class InitializeOnLoadMethodAttribute : Attribute { }
+    public class InitializeOnLoadMethodAttribute : Attribute
+    {
+    }
 
     [Flags]
-    public enum GizmoType { Pickable = 1, NotInSelectionHierarchy = 2, NonSelected = 32, Selected = 4, Active = 8, InSelectionHierarchy = 16 }
+    public enum GizmoType
+    {
+        Selected = 4,
+        Active = 8,
+    }
 
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class DrawGizmo : Attribute
     {
-        public Type drawnType; public GizmoType drawOptions;
-        public DrawGizmo(GizmoType gizmo) { drawOptions = gizmo; }
-        public DrawGizmo(GizmoType gizmo, Type drawnGizmoType) { drawOptions = gizmo; drawnType = drawnGizmoType; }
+        public GizmoType drawOptions;
+        public DrawGizmo(GizmoType gizmo)
+        {
+            drawOptions = gizmo;
+        }
     }
 }

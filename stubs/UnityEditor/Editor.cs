@@ -10,10 +10,12 @@ namespace UnityEditor
     {
         UnityEngine.Object[] m_Targets;
         SerializedObject m_SerializedObject;
-        public UnityEngine.Object target { get => m_Targets?.FirstOrDefault(); set => m_Targets = new[] { value }; }
-        public UnityEngine.Object[] targets => m_Targets;
+        public UnityEngine.Object target
+        {
+            get => m_Targets?.FirstOrDefault();
+            set => m_Targets = new[] { value };
+        }
         public SerializedObject serializedObject => m_SerializedObject ??= new SerializedObject(target);
-        public static Editor CreateEditor(UnityEngine.Object targetObject) => CreateEditor(targetObject, null);
         public static Editor CreateEditor(UnityEngine.Object targetObject, Type editorType)
         {
             editorType ??= FindEditorType(targetObject.GetType()) ?? typeof(Editor);
@@ -21,54 +23,73 @@ namespace UnityEditor
             e.m_Targets = new[] { targetObject };
             return e;
         }
-        /// <summary>The [CustomEditor] type registered for this inspected type, searched in all loaded assemblies.</summary>
+        /// <summary>
+        /// The [CustomEditor] type registered for this inspected type, searched in all loaded assemblies.
+        /// </summary>
         public static Type FindEditorType(Type inspected)
         {
             foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
-            foreach (var t in SafeTypes(a))
-            foreach (CustomEditor c in t.GetCustomAttributes(typeof(CustomEditor), false))
-                if (c.inspectedType == inspected || (c.editorForChildClasses && c.inspectedType.IsAssignableFrom(inspected))) return t;
+            {
+                foreach (var t in SafeTypes(a))
+                {
+                    foreach (CustomEditor c in t.GetCustomAttributes(typeof(CustomEditor), false))
+                    {
+                        if (c.inspectedType == inspected || (c.editorForChildClasses && c.inspectedType.IsAssignableFrom(inspected)))
+                        {
+                            return t;
+                        }
+                    }
+                }
+            }
             return null;
         }
         internal static IEnumerable<Type> SafeTypes(System.Reflection.Assembly a)
         {
-            try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); }
+            try
+            {
+                return a.GetTypes();
+            }
+            catch (System.Reflection.ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(t => t != null);
+            }
         }
         public virtual void OnInspectorGUI() => DrawDefaultInspector();
         public bool DrawDefaultInspector()
         {
-            foreach (var f in SerializedObject.Fields(target.GetType())) HostInput.Trace("field " + f.Name + " = " + f.GetValue(target));
+            foreach (var f in SerializedObject.Fields(target.GetType()))
+            {
+                HostInput.Trace("field " + f.Name + " = " + f.GetValue(target));
+            }
             return false;
         }
-        public virtual bool RequiresConstantRepaint() => false;
-        public void Repaint() { }
     }
 
-    public abstract class GUIDrawer { }
+    public abstract class GUIDrawer
+    {
+    }
 
     public class PropertyDrawer : GUIDrawer
     {
         public System.Reflection.FieldInfo m_FieldInfo;
-        public PropertyAttribute m_Attribute;
         public System.Reflection.FieldInfo fieldInfo => m_FieldInfo;
-        public PropertyAttribute attribute => m_Attribute;
-        public virtual void OnGUI(Rect position, SerializedProperty property, GUIContent label) { }
+        public virtual void OnGUI(Rect position, SerializedProperty property, GUIContent label)
+        {
+        }
         public virtual float GetPropertyHeight(SerializedProperty property, GUIContent label) => 18f;
     }
 
     public class EditorWindow : ScriptableObject
     {
-        /// <summary>Windows open now (the host draws these on each GUI pass).</summary>
+        /// <summary>
+        /// Windows open now (the host draws these on each GUI pass).
+        /// </summary>
         public static readonly List<EditorWindow> OpenWindows = new List<EditorWindow>();
         public GUIContent titleContent = new GUIContent("");
         public Rect position = new Rect(0, 0, 640, 480);
-        public Vector2 minSize, maxSize;
-        public bool wantsMouseMove;
-        public static T GetWindow<T>() where T : EditorWindow => GetWindow<T>(null);
+        public Vector2 minSize;
         public static T GetWindow<T>(string title) where T : EditorWindow => GetWindow<T>(title, true);
-        public static T GetWindow<T>(bool utility, string title) where T : EditorWindow => GetWindow<T>(title, true);
         public static T GetWindow<T>(string title, bool focus) where T : EditorWindow => (T)GetWindow(typeof(T), false, title);
-        public static EditorWindow GetWindow(Type t) => GetWindow(t, false, null);
         public static EditorWindow GetWindow(Type t, bool utility, string title)
         {
             var w = OpenWindows.FirstOrDefault(x => t.IsInstanceOfType(x));
@@ -78,30 +99,42 @@ namespace UnityEditor
                 w.titleContent = new GUIContent(title ?? t.Name);
                 w.Show();
             }
-            else if (title != null) w.titleContent = new GUIContent(title);
+            else if (title != null)
+            {
+                w.titleContent = new GUIContent(title);
+            }
             return w;
         }
         public void Show()
         {
-            if (OpenWindows.Contains(this)) return;
+            if (OpenWindows.Contains(this))
+            {
+                return;
+            }
             OpenWindows.Add(this);
             Console.WriteLine("window open: " + titleContent.text);
             GetType().GetMethod("OnEnable", Flags)?.Invoke(this, null);
         }
-        public void ShowUtility() => Show();
-        public void Focus() { }
-        public void Repaint() { }
+        public void Repaint()
+        {
+        }
         public void Close()
         {
-            if (!OpenWindows.Remove(this)) return;
+            if (!OpenWindows.Remove(this))
+            {
+                return;
+            }
             Console.WriteLine("window closed: " + titleContent.text);
             GetType().GetMethod("OnDisable", Flags)?.Invoke(this, null);
             GetType().GetMethod("OnDestroy", Flags)?.Invoke(this, null);
         }
-        internal const System.Reflection.BindingFlags Flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+        internal const System.Reflection.BindingFlags Flags =
+            System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
     }
 
-    public class SearchableEditorWindow : EditorWindow { }
+    public class SearchableEditorWindow : EditorWindow
+    {
+    }
 
     public class SceneView : EditorWindow
     {
@@ -111,6 +144,23 @@ namespace UnityEditor
 }
 
 // Namespaces the code imports without using a member of them: one internal marker type keeps each namespace present.
-namespace UnityEditor.Experimental.GraphView { internal static class NamespaceMarker { } }
-namespace UnityEditor.EditorTools { internal static class NamespaceMarker { } }
-namespace UnityEditorInternal { internal static class NamespaceMarker { } }
+namespace UnityEditor.Experimental.GraphView
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace UnityEditor.EditorTools
+{
+    internal static class NamespaceMarker
+    {
+    }
+}
+
+namespace UnityEditorInternal
+{
+    internal static class NamespaceMarker
+    {
+    }
+}

@@ -5,16 +5,23 @@ using UnityEngine;
 
 namespace UnityEditor
 {
-    public enum MessageType { None, Info, Warning, Error }
+    public enum MessageType
+    {
+        Info,
+        Warning,
+        Error,
+    }
 
     public static class EditorStyles
     {
-        public static GUIStyle boldLabel = new GUIStyle("BoldLabel"), label = new GUIStyle("label"), textArea = new GUIStyle("TextArea"), helpBox = new GUIStyle("HelpBox");
+        public static GUIStyle boldLabel = new GUIStyle("BoldLabel");
+        public static GUIStyle textArea = new GUIStyle("TextArea");
     }
 
     public static class EditorGUIUtility
     {
-        public static float labelWidth = 150, currentViewWidth = 400, singleLineHeight = 18, standardVerticalSpacing = 2;
+        public static float labelWidth = 150;
+        public static float currentViewWidth = 400;
         public static Texture2D whiteTexture = new Texture2D(4, 4);
     }
 
@@ -24,54 +31,60 @@ namespace UnityEditor
         public class ChangeCheckScope : IDisposable
         {
             readonly bool outer;
-            public ChangeCheckScope() { outer = GUI.changed; GUI.changed = false; }
+            public ChangeCheckScope()
+            {
+                outer = GUI.changed;
+                GUI.changed = false;
+            }
             public bool changed => GUI.changed;
             public void Dispose() => GUI.changed |= outer;
         }
-        public static void BeginChangeCheck() => GUI.changed = false;
-        public static bool EndChangeCheck() => GUI.changed;
         public static GUIContent BeginProperty(Rect totalPosition, GUIContent label, SerializedProperty property) => label;
-        public static void EndProperty() { }
+        public static void EndProperty()
+        {
+        }
         public static void LabelField(Rect position, string label) => HostInput.Trace("label " + label);
         public static void LabelField(Rect position, GUIContent label) => LabelField(position, label.text);
-        public static void LabelField(Rect position, string label, GUIStyle style) => LabelField(position, label);
-        public static void LabelField(Rect position, GUIContent label, GUIStyle style) => LabelField(position, label.text);
-        public static Rect PrefixLabel(Rect totalPosition, GUIContent label) { HostInput.Trace("label " + label.text); return totalPosition; }
-        public static Rect PrefixLabel(Rect totalPosition, int id, GUIContent label) => PrefixLabel(totalPosition, label);
+        public static Rect PrefixLabel(Rect totalPosition, GUIContent label)
+        {
+            HostInput.Trace("label " + label.text);
+            return totalPosition;
+        }
         public static Rect PrefixLabel(Rect totalPosition, int id, GUIContent label, GUIStyle style) => PrefixLabel(totalPosition, label);
-        /// <summary>Unlabelled controls take the name "#N" (Nth unlabelled control of the pass).</summary>
+        /// <summary>
+        /// Unlabelled controls take the name "#N" (Nth unlabelled control of the pass).
+        /// </summary>
         public static bool Toggle(Rect position, bool value) => HostInput.Toggle(null, value);
-        public static bool Toggle(Rect position, string label, bool value) => HostInput.Toggle(label, value);
-        public static bool Foldout(Rect position, bool foldout, string content) => HostInput.Toggle(content, foldout);
-        public static bool Foldout(Rect position, bool foldout, GUIContent content) => HostInput.Toggle(content.text, foldout);
         public static bool Foldout(Rect position, bool foldout, GUIContent content, bool toggleOnLabelClick) => HostInput.Toggle(content.text, foldout);
         public static Color ColorField(Rect position, Color value) => HostInput.Field("color", null, value);
-        public static Color ColorField(Rect position, string label, Color value) => HostInput.Field("color", label, value);
         public static float FloatField(Rect position, float value) => HostInput.Field("float", null, value);
-        public static float FloatField(Rect position, string label, float value) => HostInput.Field("float", label, value);
-        public static float FloatField(Rect position, GUIContent label, float value) => HostInput.Field("float", label.text, value);
-        public static int IntField(Rect position, int value) => HostInput.Field("int", null, value);
         public static string TextArea(Rect position, string text) => HostInput.Field("textarea", null, text);
-        public static string TextArea(Rect position, string text, GUIStyle style) => HostInput.Field("textarea", null, text);
-        public static string TextField(Rect position, string text) => HostInput.Field("textfield", null, text);
-        public static UnityEngine.Object ObjectField(Rect position, UnityEngine.Object obj, Type objType, bool allowSceneObjects) => Obj(null, obj);
-        public static UnityEngine.Object ObjectField(Rect position, GUIContent label, UnityEngine.Object obj, Type objType, bool allowSceneObjects) => Obj(label.text, obj);
         public static void ObjectField(Rect position, SerializedProperty property, GUIContent label) => property.objectReferenceValue = Obj(label.text, property.objectReferenceValue);
-        internal static UnityEngine.Object Obj(string label, UnityEngine.Object obj) { HostInput.Trace("object " + HostInput.Name(label) + " = " + (obj == null ? "None" : obj.ToString())); return obj; }
-        /// <summary>A generic field: shows the property's value; typed text sets simple values.</summary>
+        internal static UnityEngine.Object Obj(string label, UnityEngine.Object obj)
+        {
+            HostInput.Trace("object " + HostInput.Name(label) + " = " + (obj == null ? "None" : obj.ToString()));
+            return obj;
+        }
+        /// <summary>
+        /// A generic field: shows the property's value; typed text sets simple values.
+        /// </summary>
         public static bool PropertyField(Rect position, SerializedProperty property, GUIContent label, bool includeChildren)
         {
             var v = property.boxedValue;
             if (v == null || v is string || v.GetType().IsPrimitive || v.GetType().IsEnum || v is Color || v is Vector2 || v is Vector3)
             {
                 var nv = HostInput.Field("property", label?.text ?? property.name, v);
-                if (!Equals(nv, v)) property.boxedValue = nv;
+                if (!Equals(nv, v))
+                {
+                    property.boxedValue = nv;
+                }
             }
-            else HostInput.Trace("property " + HostInput.Name(label?.text ?? property.name) + " = " + v);
+            else
+            {
+                HostInput.Trace("property " + HostInput.Name(label?.text ?? property.name) + " = " + v);
+            }
             return false;
         }
-        public static bool PropertyField(Rect position, SerializedProperty property, GUIContent label) => PropertyField(position, property, label, false);
-        public static bool PropertyField(Rect position, SerializedProperty property) => PropertyField(position, property, null, false);
     }
 
     public static class EditorGUILayout
@@ -85,23 +98,26 @@ namespace UnityEditor
         public static double DoubleField(string label, double value, params GUILayoutOption[] options) => HostInput.Field("double", label, value);
         public static string TextField(string label, string text, params GUILayoutOption[] options) => HostInput.Field("textfield", label, text);
         public static string TextField(string text, params GUILayoutOption[] options) => HostInput.Field("textfield", null, text);
-        public static string TextArea(string text, params GUILayoutOption[] options) => HostInput.Field("textarea", null, text);
         public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options) => HostInput.Field("textarea", null, text);
         public static void LabelField(string label, params GUILayoutOption[] options) => HostInput.Trace("label " + label);
         public static void LabelField(string label, GUIStyle style, params GUILayoutOption[] options) => HostInput.Trace("label " + label);
-        public static void LabelField(string label, string label2, params GUILayoutOption[] options) => HostInput.Trace("label " + label + ": " + label2);
         public static void HelpBox(string message, MessageType type) => HostInput.Trace("helpbox " + type + ": " + message);
-        /// <summary>A popup: typed text is the chosen index.</summary>
+        /// <summary>
+        /// A popup: typed text is the chosen index.
+        /// </summary>
         public static int Popup(string label, int selectedIndex, string[] displayedOptions, params GUILayoutOption[] options)
         {
             var name = HostInput.Name(label);
-            if (HostInput.Typed(name, out var text)) { selectedIndex = int.Parse(text); GUI.changed = true; }
+            if (HostInput.Typed(name, out var text))
+            {
+                selectedIndex = int.Parse(text);
+                GUI.changed = true;
+            }
             HostInput.Trace("popup " + name + " = " + selectedIndex + " [" + string.Join(", ", displayedOptions) + "]");
             return selectedIndex;
         }
         public static UnityEngine.Object ObjectField(string label, UnityEngine.Object obj, Type objType, bool allowSceneObjects, params GUILayoutOption[] options) => EditorGUI.Obj(label, obj);
         public static UnityEngine.Object ObjectField(string label, UnityEngine.Object obj, Type objType, params GUILayoutOption[] options) => EditorGUI.Obj(label, obj);
-        public static UnityEngine.Object ObjectField(UnityEngine.Object obj, Type objType, bool allowSceneObjects, params GUILayoutOption[] options) => EditorGUI.Obj(null, obj);
         public static Color ColorField(string label, Color value, params GUILayoutOption[] options) => HostInput.Field("color", label, value);
         public static int LayerField(string label, int layer, params GUILayoutOption[] options) => HostInput.Field("layer", label, layer);
         public static Vector2 Vector2Field(string label, Vector2 value, params GUILayoutOption[] options) => HostInput.Field("vector2", label, value);
@@ -113,18 +129,24 @@ namespace UnityEditor
         public static RectInt RectIntField(string label, RectInt value, params GUILayoutOption[] options) => HostInput.Field("rectint", label, value);
         public static Bounds BoundsField(string label, Bounds value, params GUILayoutOption[] options) => HostInput.Field("bounds", label, value);
         public static BoundsInt BoundsIntField(string label, BoundsInt value, params GUILayoutOption[] options) => HostInput.Field("boundsint", label, value);
-        public static void BeginHorizontal(params GUILayoutOption[] options) { }
-        public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }
-        public static void EndHorizontal() { }
-        public static void BeginVertical(params GUILayoutOption[] options) { }
-        public static void EndVertical() { }
-        public static void Space() { }
-        public static void Space(float width) { }
+        public static void BeginHorizontal(params GUILayoutOption[] options)
+        {
+        }
+        public static void EndHorizontal()
+        {
+        }
+        public static void Space()
+        {
+        }
         public static bool BeginFoldoutHeaderGroup(bool foldout, string content, GUIStyle style = null, Action<Rect> menuAction = null, GUIStyle menuIcon = null) => HostInput.Toggle(content, foldout);
-        public static void EndFoldoutHeaderGroup() { }
+        public static void EndFoldoutHeaderGroup()
+        {
+        }
     }
 
-    /// <summary>Scene-view handles: drawing prints a trace line; a handle answers the next queued `handle X,Y,Z` move.</summary>
+    /// <summary>
+    /// Scene-view handles: drawing prints a trace line; a handle answers the next queued `handle X,Y,Z` move.
+    /// </summary>
     public static class Handles
     {
         public delegate void CapFunction(int controlID, Vector3 position, Quaternion rotation, float size, EventType eventType);
@@ -132,19 +154,18 @@ namespace UnityEditor
         public static void DrawLine(Vector3 p1, Vector3 p2) => HostInput.Trace("handles line " + p1 + " " + p2);
         public static void DrawLine(Vector3 p1, Vector3 p2, float thickness) => DrawLine(p1, p2);
         public static void DrawAAPolyLine(params Vector3[] points) => HostInput.Trace("handles polyline " + string.Join(" ", points));
-        public static void DrawAAPolyLine(float width, params Vector3[] points) => DrawAAPolyLine(points);
         public static void Label(Vector3 position, string text) => HostInput.Trace("handles label " + position + " " + text);
-        public static void Label(Vector3 position, string text, GUIStyle style) => Label(position, text);
-        public static void Label(Vector3 position, GUIContent content, GUIStyle style) => Label(position, content.text);
         public static Vector3 PositionHandle(Vector3 position, Quaternion rotation)
         {
             bool moved = HostInput.NextHandle(out var p);
             HostInput.Trace("handles position " + position + (moved ? " -> " + p : ""));
-            if (moved) GUI.changed = true;
+            if (moved)
+            {
+                GUI.changed = true;
+            }
             return moved ? p : position;
         }
         public static Quaternion RotationHandle(Quaternion rotation, Vector3 position) => rotation;
-        public static Vector3 Slider(Vector3 position, Vector3 direction) => position;
         public static Vector3 Slider(Vector3 position, Vector3 direction, float size, CapFunction capFunction, float snap) => position;
         public static void SphereHandleCap(int controlID, Vector3 position, Quaternion rotation, float size, EventType eventType) => HostInput.Trace("handles sphere " + position);
         public static void CubeHandleCap(int controlID, Vector3 position, Quaternion rotation, float size, EventType eventType) => HostInput.Trace("handles cube " + position);
@@ -153,7 +174,9 @@ namespace UnityEditor
 
     public static class HandleUtility
     {
-        /// <summary>World → GUI point: the stand-in's scene camera looks down -z with 1 world unit = 1 GUI pixel.</summary>
+        /// <summary>
+        /// World → GUI point: the stand-in's scene camera looks down -z with 1 world unit = 1 GUI pixel.
+        /// </summary>
         public static Vector2 WorldToGUIPoint(Vector3 world) => new Vector2(world.x, world.y);
         public static float GetHandleSize(Vector3 position) => 1f;
     }

@@ -5,21 +5,45 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum FocusType { Passive, Keyboard }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum FocusType
+    {
+        Passive,
+    }
 
     public class GUIContent
     {
         public static GUIContent none => new GUIContent("");
-        public string text, tooltip;
+        public string text;
+        public string tooltip;
         public Texture image;
-        public GUIContent() : this("") { }
-        public GUIContent(string text) { this.text = text; }
-        public GUIContent(string text, string tooltip) { this.text = text; this.tooltip = tooltip; }
-        public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
-        public GUIContent(string text, Texture image, string tooltip) { this.text = text; this.image = image; this.tooltip = tooltip; }
-        public GUIContent(Texture image) { text = ""; this.image = image; }
+        public GUIContent() : this("")
+        {
+        }
+        public GUIContent(string text)
+        {
+            this.text = text;
+        }
+        public GUIContent(string text, string tooltip)
+        {
+            this.text = text;
+            this.tooltip = tooltip;
+        }
+        public GUIContent(string text, Texture image)
+        {
+            this.text = text;
+            this.image = image;
+        }
+        public GUIContent(string text, Texture image, string tooltip)
+        {
+            this.text = text;
+            this.image = image;
+            this.tooltip = tooltip;
+        }
+        public GUIContent(Texture image)
+        {
+            text = "";
+            this.image = image;
+        }
         public override string ToString() => text;
     }
 
@@ -32,123 +56,133 @@ namespace UnityEngine
     public class GUIStyle
     {
         public string name = "";
-        public GUIStyleState normal = new GUIStyleState(), hover = new GUIStyleState(), active = new GUIStyleState(), focused = new GUIStyleState();
-        public RectOffset border = new RectOffset(), margin = new RectOffset(), padding = new RectOffset(), overflow = new RectOffset();
-        public bool richText, wordWrap, stretchWidth, stretchHeight;
+        public GUIStyleState normal = new GUIStyleState();
+        public RectOffset border = new RectOffset();
+        public RectOffset margin = new RectOffset();
+        public RectOffset padding = new RectOffset();
+        public RectOffset overflow = new RectOffset();
+        public bool richText;
+        public bool wordWrap;
         public int fontSize;
-        public FontStyle fontStyle;
-        public TextAnchor alignment;
-        public float fixedWidth, fixedHeight;
-        public GUIStyle() { }
-        public GUIStyle(string styleName) { name = styleName; }
-        public GUIStyle(GUIStyle other)
+        public float fixedHeight;
+        public GUIStyle()
         {
-            name = other.name; normal = other.normal; border = other.border; margin = other.margin; padding = other.padding; overflow = other.overflow;
-            richText = other.richText; wordWrap = other.wordWrap; fontSize = other.fontSize; fontStyle = other.fontStyle; alignment = other.alignment;
+        }
+        public GUIStyle(string styleName)
+        {
+            name = styleName;
         }
         public static implicit operator GUIStyle(string str) => new GUIStyle(str);
         public Vector2 CalcSize(GUIContent content) => new Vector2((content.text?.Length ?? 0) * 7, 18);
-        public float CalcHeight(GUIContent content, float width) => 18 * Math.Max(1, (content.text ?? "").Split('\n').Length);
     }
 
     public class GUISkin
     {
-        public GUIStyle label = new GUIStyle("label"), button = new GUIStyle("button"), box = new GUIStyle("box"), textArea = new GUIStyle("textarea"), textField = new GUIStyle("textfield");
+        public GUIStyle label = new GUIStyle("label");
     }
 
     public sealed class GUILayoutOption
     {
-        internal readonly string kind; internal readonly object value;
-        internal GUILayoutOption(string kind, object value) { this.kind = kind; this.value = value; }
+        internal readonly string kind;
+        internal readonly object value;
+        internal GUILayoutOption(string kind, object value)
+        {
+            this.kind = kind;
+            this.value = value;
+        }
     }
 
     public static class GUIUtility
     {
         static int next;
         public static int GetControlID(FocusType focus) => ++next;
-        public static int hotControl, keyboardControl;
     }
 
     public static class GUI
     {
-        public static bool enabled = true, changed;
-        public static Color color = Color.white, backgroundColor = Color.white, contentColor = Color.white;
+        public static bool enabled = true;
+        public static bool changed;
+        public static Color color = Color.white;
+        public static Color backgroundColor = Color.white;
         public static GUISkin skin = new GUISkin();
         public static bool Button(Rect position, string text) => HostInput.Button(text);
         public static bool Button(Rect position, GUIContent content) => HostInput.Button(string.IsNullOrEmpty(content.text) ? content.tooltip : content.text);
-        public static bool Button(Rect position, string text, GUIStyle style) => HostInput.Button(text);
-        public static bool Button(Rect position, GUIContent content, GUIStyle style) => Button(position, content);
         public static void Box(Rect position, string text) => Box(position, new GUIContent(text), null);
-        public static void Box(Rect position, GUIContent content, GUIStyle style) { if (!string.IsNullOrEmpty(content.text)) HostInput.Trace("box " + content.text); }
-        public static void Label(Rect position, string text) => HostInput.Trace("label " + text);
-        public static void Label(Rect position, string text, GUIStyle style) => Label(position, text);
-        public static void DrawTexture(Rect position, Texture image) { }
+        public static void Box(Rect position, GUIContent content, GUIStyle style)
+        {
+            if (!string.IsNullOrEmpty(content.text))
+            {
+                HostInput.Trace("box " + content.text);
+            }
+        }
     }
 
     public static class GUILayout
     {
         public static GUILayoutOption Width(float width) => new GUILayoutOption("width", width);
         public static GUILayoutOption Height(float height) => new GUILayoutOption("height", height);
-        public static GUILayoutOption MinWidth(float w) => new GUILayoutOption("minWidth", w);
         public static GUILayoutOption MaxWidth(float w) => new GUILayoutOption("maxWidth", w);
-        public static GUILayoutOption MinHeight(float h) => new GUILayoutOption("minHeight", h);
         public static GUILayoutOption MaxHeight(float h) => new GUILayoutOption("maxHeight", h);
         public static GUILayoutOption ExpandWidth(bool expand) => new GUILayoutOption("expandWidth", expand);
         public static GUILayoutOption ExpandHeight(bool expand) => new GUILayoutOption("expandHeight", expand);
 
         public static void Label(string text, params GUILayoutOption[] options) => HostInput.Trace("label " + text);
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) => Label(text);
-        public static void Label(GUIContent content, params GUILayoutOption[] options) => Label(content.text);
-        public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) => Label(content.text);
-        public static void Label(Texture image, params GUILayoutOption[] options) { }
-        public static void Label(Texture image, GUIStyle style, params GUILayoutOption[] options) { }
-        public static void Box(string text, params GUILayoutOption[] options) => GUI.Box(default, text);
         public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Box(default, text);
-        public static void Box(GUIContent content, GUIStyle style, params GUILayoutOption[] options) => GUI.Box(default, content, style);
         public static bool Button(string text, params GUILayoutOption[] options) => HostInput.Button(text);
-        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) => HostInput.Button(text);
         public static bool Button(GUIContent content, params GUILayoutOption[] options) => GUI.Button(default, content);
-        public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) => GUI.Button(default, content);
-        public static bool Button(Texture image, params GUILayoutOption[] options) => HostInput.Button(null);
-        public static bool Button(Texture image, GUIStyle style, params GUILayoutOption[] options) => HostInput.Button(null);
         public static bool RepeatButton(string text, params GUILayoutOption[] options) => HostInput.Button(text);
-        public static bool RepeatButton(string text, GUIStyle style, params GUILayoutOption[] options) => HostInput.Button(text);
-        public static bool RepeatButton(GUIContent content, GUIStyle style, params GUILayoutOption[] options) => GUI.Button(default, content);
-        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) => HostInput.Toggle(text, value);
         public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) => HostInput.Toggle(text, value);
-        public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) => HostInput.Toggle(content.text, value);
         public static string TextField(string text, params GUILayoutOption[] options) => HostInput.Field("textfield", null, text);
-        public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) => HostInput.Field("textfield", null, text);
         public static string TextArea(string text, params GUILayoutOption[] options) => HostInput.Field("textarea", null, text);
         public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options) => HostInput.Field("textarea", null, text);
-        public static void Space(float pixels) { }
-        public static void FlexibleSpace() { }
-        public static void BeginHorizontal(params GUILayoutOption[] options) { }
-        public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }
-        public static void EndHorizontal() { }
-        public static void BeginVertical(params GUILayoutOption[] options) { }
-        public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
-        public static void EndVertical() { }
-        public static void BeginArea(Rect screenRect) { }
-        public static void BeginArea(Rect screenRect, GUIStyle style) { }
-        public static void EndArea() { }
+        public static void Space(float pixels)
+        {
+        }
+        public static void FlexibleSpace()
+        {
+        }
+        public static void BeginHorizontal(params GUILayoutOption[] options)
+        {
+        }
+        public static void EndHorizontal()
+        {
+        }
+        public static void BeginVertical(params GUILayoutOption[] options)
+        {
+        }
+        public static void EndVertical()
+        {
+        }
+        public static void BeginArea(Rect screenRect)
+        {
+        }
+        public static void EndArea()
+        {
+        }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) => scrollPosition;
-        public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style, params GUILayoutOption[] options) => scrollPosition;
         public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, params GUILayoutOption[] options) => scrollPosition;
-        public static void EndScrollView() { }
+        public static void EndScrollView()
+        {
+        }
     }
 
-    /// <summary>Scene gizmos: each draw call prints one trace line.</summary>
+    /// <summary>
+    /// Scene gizmos: each draw call prints one trace line.
+    /// </summary>
     public static class Gizmos
     {
         public static Color color = Color.white;
         public static void DrawLine(Vector3 from, Vector3 to) => HostInput.Trace("gizmo line " + from + " " + to);
         public static void DrawWireCube(Vector3 center, Vector3 size) => HostInput.Trace("gizmo wirecube " + center + " " + size);
         public static void DrawWireSphere(Vector3 center, float radius) => HostInput.Trace("gizmo wiresphere " + center + " " + radius);
-        public static void DrawSphere(Vector3 center, float radius) => HostInput.Trace("gizmo sphere " + center + " " + radius);
-        public static void DrawCube(Vector3 center, Vector3 size) => HostInput.Trace("gizmo cube " + center + " " + size);
     }
 }
 
 // UIElements: only the name the code aliases.
-namespace UnityEngine.UIElements { public class Box { } }
+namespace UnityEngine.UIElements
+{
+    public class Box
+    {
+    }
+}

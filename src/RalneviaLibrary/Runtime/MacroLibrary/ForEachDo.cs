@@ -5,6 +5,12 @@ namespace RalneviaLibrary.Runtime.MacroLibrary
 {
     public static class ForEachDoExtension
     {
-        public static void ForEachDo<T>(this IEnumerable<T> items, Action<T> action) { foreach (var i in items) action(i); }
+        public static void ForEachDo<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            foreach (var i in items)
+            {
+                action(i);
+            }
+        }
     }
 }

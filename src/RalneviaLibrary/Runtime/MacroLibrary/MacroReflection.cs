@@ -5,8 +5,12 @@ namespace RalneviaLibrary.Runtime.MacroLibrary
 {
     public static class MacroReflection
     {
-        // 本程序集中可赋值给 T 的全部类型
-        public static IEnumerable<System.Type> GetAllAssignableTypeInExecuteAssembly<T>() =>
-            Assembly.GetExecutingAssembly().GetTypes().Where(t => typeof(T).IsAssignableFrom(t));
+        /// <summary>
+        /// 本程序集中可赋值给 T 的全部类型
+        /// </summary>
+        public static IEnumerable<System.Type> GetAllAssignableTypeInExecuteAssembly<T>()
+        {
+            return Assembly.GetExecutingAssembly().GetTypes().Where(t => typeof(T).IsAssignableFrom(t));
+        }
     }
 }

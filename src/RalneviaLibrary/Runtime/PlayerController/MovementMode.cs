@@ -1,9 +1,17 @@
 using UnityEngine;
 namespace RalneviaLibrary.Runtime.PlayerController
 {
-    // 行动模式基类
-    public abstract class MovementMode : ScriptableObject { }
+    /// <summary>
+    /// 行动模式基类
+    /// </summary>
+    public abstract class MovementMode : ScriptableObject
+    {
+    }
 
-    // 行走
-    public class WalkMovement : MovementMode { }
+    /// <summary>
+    /// 行走
+    /// </summary>
+    public class WalkMovement : MovementMode
+    {
+    }
 }

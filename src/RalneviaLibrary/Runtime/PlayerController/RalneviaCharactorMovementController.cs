@@ -1,7 +1,9 @@
 using UnityEngine;
 namespace RalneviaLibrary.Runtime.PlayerController
 {
-    // 角色控制器：行动模式由编辑器选择
+    /// <summary>
+    /// 角色控制器：行动模式由编辑器选择
+    /// </summary>
     public class RalneviaCharactorMovementController : MonoBehaviour
     {
         public MovementMode Movement;

@@ -1,6 +1,10 @@
 using UnityEngine;
 namespace RalneviaLibrary.Runtime.RalneviaComponent
 {
-    // 组件统计管理
-    public class ComponentStatisticsManagement : MonoBehaviour { }
+    /// <summary>
+    /// 组件统计管理
+    /// </summary>
+    public class ComponentStatisticsManagement : MonoBehaviour
+    {
+    }
 }

@@ -4,7 +4,9 @@ using RalneviaLibrary.Runtime.Type.SpatialAlgorithm;
 
 namespace RalneviaLibrary.Runtime.RalneviaComponent
 {
-    /// <summary>样条路径组件</summary>
+    /// <summary>
+    /// 样条路径组件
+    /// </summary>
     public class RalneviaSplinePath : MonoBehaviour
     {
         public RalneviaSpline ralneviaSpline = new RalneviaSpline();
@@ -12,25 +14,42 @@ namespace RalneviaLibrary.Runtime.RalneviaComponent
         public bool SplineWorldSpace;
 
         Octree<int> bakeTree;
-        /// <summary>烘焙得到的八叉树；首次读取时执行BakePoint</summary>
+
+        /// <summary>
+        /// 烘焙得到的八叉树；首次读取时执行BakePoint
+        /// </summary>
         public Octree<int> BakeTree
         {
             get
             {
-                if (bakeTree == null) BakePoint();
+                if (bakeTree == null)
+                {
+                    BakePoint();
+                }
                 return bakeTree;
             }
         }
 
-        /// <summary>由样条点烘焙八叉树（点的索引为对象）；没有点时不生成</summary>
+        /// <summary>
+        /// 由样条点烘焙八叉树（点的索引为对象）；没有点时不生成
+        /// </summary>
         public void BakePoint()
         {
-            if (ralneviaSpline.Count == 0) return;
+            if (ralneviaSpline.Count == 0)
+            {
+                return;
+            }
             var all = new Bounds(ralneviaSpline[0].Point, Vector3.zero);
-            for (int i = 1; i < ralneviaSpline.Count; i++) all.Encapsulate(ralneviaSpline[i].Point);
+            for (int i = 1; i < ralneviaSpline.Count; i++)
+            {
+                all.Encapsulate(ralneviaSpline[i].Point);
+            }
             all.Expand(1f);
             bakeTree = new Octree<int>(all);
-            for (int i = 0; i < ralneviaSpline.Count; i++) bakeTree.Add(i, new Bounds(ralneviaSpline[i].Point, Vector3.one * GizmosPointSize));
+            for (int i = 0; i < ralneviaSpline.Count; i++)
+            {
+                bakeTree.Add(i, new Bounds(ralneviaSpline[i].Point, Vector3.one * GizmosPointSize));
+            }
         }
     }
 }

@@ -4,7 +4,9 @@ namespace RalneviaLibrary.Runtime.Type
 {
     public class WeaklyMonoBase : MonoBehaviour
     {
-        // 用户是否已授权
+        /// <summary>
+        /// 用户是否已授权
+        /// </summary>
         static bool IsFilteringRuleObject() => RalneviaValidation.Instance != null && RalneviaValidation.Instance.IsValidated;
     }
 }
