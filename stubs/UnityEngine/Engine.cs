@@ -202,11 +202,7 @@ namespace UnityEngine
     {
         public TextureFormat format { get; }
         /// <summary>
-        /// Applied pixels (what the GPU would read).
-        /// </summary>
-        internal Color[] applied;
-        /// <summary>
-        /// The pixels set since the last Apply.
+        /// The pixels as set; reads see them at once.
         /// </summary>
         internal Color[] pixels;
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
@@ -218,7 +214,6 @@ namespace UnityEngine
             this.height = height;
             format = textureFormat;
             pixels = new Color[width * height];
-            applied = (Color[])pixels.Clone();
         }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) : this(width, height, textureFormat, mipChain)
         {
@@ -247,7 +242,12 @@ namespace UnityEngine
         public Color[] GetPixels() => (Color[])pixels.Clone();
         public void SetPixels(Color[] colors) => pixels = (Color[])colors.Clone();
         public void SetPixels32(Color32[] colors) => pixels = colors.Select(c => (Color)c).ToArray();
-        public void Apply() => applied = (Color[])pixels.Clone();
+        /// <summary>
+        /// Nothing is uploaded: the stand-in has no GPU copy of a Texture2D.
+        /// </summary>
+        public void Apply()
+        {
+        }
         public bool isReadable => true;
     }
 

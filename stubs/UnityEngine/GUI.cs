@@ -81,14 +81,13 @@ namespace UnityEngine
         public GUIStyle label = new GUIStyle("label");
     }
 
+    /// <summary>
+    /// A layout option: the stand-in lays nothing out, so it carries nothing.
+    /// </summary>
     public sealed class GUILayoutOption
     {
-        internal readonly string kind;
-        internal readonly object value;
-        internal GUILayoutOption(string kind, object value)
+        internal GUILayoutOption()
         {
-            this.kind = kind;
-            this.value = value;
         }
     }
 
@@ -119,12 +118,12 @@ namespace UnityEngine
 
     public static class GUILayout
     {
-        public static GUILayoutOption Width(float width) => new GUILayoutOption("width", width);
-        public static GUILayoutOption Height(float height) => new GUILayoutOption("height", height);
-        public static GUILayoutOption MaxWidth(float w) => new GUILayoutOption("maxWidth", w);
-        public static GUILayoutOption MaxHeight(float h) => new GUILayoutOption("maxHeight", h);
-        public static GUILayoutOption ExpandWidth(bool expand) => new GUILayoutOption("expandWidth", expand);
-        public static GUILayoutOption ExpandHeight(bool expand) => new GUILayoutOption("expandHeight", expand);
+        public static GUILayoutOption Width(float width) => new GUILayoutOption();
+        public static GUILayoutOption Height(float height) => new GUILayoutOption();
+        public static GUILayoutOption MaxWidth(float w) => new GUILayoutOption();
+        public static GUILayoutOption MaxHeight(float h) => new GUILayoutOption();
+        public static GUILayoutOption ExpandWidth(bool expand) => new GUILayoutOption();
+        public static GUILayoutOption ExpandHeight(bool expand) => new GUILayoutOption();
 
         public static void Label(string text, params GUILayoutOption[] options) => HostInput.Trace("label " + text);
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) => Label(text);
