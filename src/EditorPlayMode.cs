@@ -69,11 +69,13 @@ namespace NorreTor
             if (state == PlayModeStateChange.EnteredPlayMode || state == PlayModeStateChange.ExitingEditMode)
             {
                 IsPlayMode = true;
+                IsEditorMode = false;
             }
 
             if (state == PlayModeStateChange.EnteredEditMode || state == PlayModeStateChange.ExitingPlayMode)
             {
                 IsEditorMode = true;
+                IsPlayMode = false;
             }
 
             playModeState = state;
@@ -84,8 +86,8 @@ namespace NorreTor
 
 
         /// <summary>
-        /// PlayModeState reports EnteredPlayMode until the first transition arrives.
+        /// PlayModeState reports EnteredEditMode until the first transition arrives.
         /// </summary>
-        private static PlayModeStateChange playModeState = PlayModeStateChange.EnteredPlayMode;
+        private static PlayModeStateChange playModeState = PlayModeStateChange.EnteredEditMode;
     }
 }

@@ -27,7 +27,7 @@ public class ChatTests
         var commands = new[] { "menu RalneviaLibrary/Ralnevia AI Chat", "click API", "gui", $"type #{k} {key}", $"type #{k + 1} {Uri}", "gui", "click Chat" }.ToList();
         for (int i = 0; i < texts.Length; i++)
         {
-            commands.AddRange(new[] { $"type #{k - 1 + 2 * i} {texts[i]}", "click 发送", "gui", "wait 1", "gui" });
+            commands.AddRange(new[] { $"type #{k - 1 + 2 * i} {texts[i]}", "click 发送", "gui", "wait 2", "gui" });
         }
         return EditorRun.Run(commands.ToArray());
     }

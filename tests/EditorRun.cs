@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Host;
 using UnityEditor;
 using UnityEngine;
@@ -19,7 +20,10 @@ static class EditorRun
         LoadOutput = w.ToString();
     }
 
-    public static string Run(params string[] commands)
+    /// <summary>
+    /// Each step is a command line, or an action run between commands.
+    /// </summary>
+    public static string Run(params object[] commands)
     {
         foreach (var window in EditorWindow.OpenWindows.ToList())
         {
@@ -30,8 +34,35 @@ static class EditorRun
         var session = new Session(w);
         foreach (var c in commands)
         {
-            session.Execute(c);
+            if (c is Action step)
+            {
+                step();
+            }
+            else
+            {
+                session.Execute((string)c);
+            }
         }
         return w.ToString();
+    }
+
+    /// <summary>
+    /// Opens the target's editor as the host does, without drawing it.
+    /// </summary>
+    public static Editor Open(Component target)
+    {
+        var editor = Editor.CreateEditor(target, Editor.FindEditorType(target.GetType()));
+        Call(editor, "OnEnable");
+        return editor;
+    }
+
+    /// <summary>
+    /// Calls one of the editor's Unity messages, with the scene view's camera current for OnSceneGUI.
+    /// </summary>
+    public static void Call(Editor editor, string message)
+    {
+        Camera.current = message == "OnSceneGUI" ? SceneView.lastActiveSceneView.camera : null;
+        editor.GetType().GetMethod(message, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, null);
+        Camera.current = null;
     }
 }

@@ -32,9 +32,9 @@ public class SettingsTests
         Assert.Equal(2, output.Split("[Log] >>>>>>> EnteredEditMode <<<<<<<").Length - 1);
 #pragma warning disable CS0618
         Assert.Equal(UnityEditor.PlayModeStateChange.EnteredEditMode, NorreTor.EditorPlayMode.PlayModeState);
-        Assert.True(NorreTor.EditorPlayMode.IsPlayMode && NorreTor.EditorPlayMode.IsEditorMode);
+        Assert.True(!NorreTor.EditorPlayMode.IsPlayMode && NorreTor.EditorPlayMode.IsEditorMode);
 #pragma warning restore CS0618
         Assert.Equal(UnityEditor.PlayModeStateChange.EnteredEditMode, RalneviaLibrary.Runtime.Type.EditorPlayMode.PlayModeState);
-        Assert.True(RalneviaLibrary.Runtime.Type.EditorPlayMode.IsPlayMode);
+        Assert.True(!RalneviaLibrary.Runtime.Type.EditorPlayMode.IsPlayMode && RalneviaLibrary.Runtime.Type.EditorPlayMode.IsEditorMode);
     }
 }

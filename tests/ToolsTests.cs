@@ -1,10 +1,14 @@
+using System;
 using System.IO;
 using System.Linq;
+using NorreTor.EditorForm;
 using NorreTor.MacroLibrary;
 using RalneviaLibrary.Runtime.Hierarchy;
+using RalneviaLibrary.Runtime.PlayerController;
 using UnityEditor;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class ToolsTests
 {
@@ -20,6 +24,18 @@ public class ToolsTests
         {
             Assert.Single(array.GetPixels(i).Distinct(), c => c.a == 1);
         }
+    }
+
+    [Fact]
+    public void ConvertBytesToColorsReadsTheTopLevelOfMipmappedAndFloatTextures()
+    {
+        var colors = new[] { new Color(1, 0, 0, 1), new Color(0, 1, 0, 1), new Color(0, 0, 1, 0), new Color(1, 1, 1, 1) };
+        var mipmapped = new Texture2D(2, 2);
+        mipmapped.SetPixels(colors);
+        Assert.Equal(colors, Macro2DTextureArray.ConvertBytesToColors(mipmapped));
+        var floats = new Texture2D(2, 2, TextureFormat.RGBAFloat, false);
+        floats.SetPixels(colors);
+        Assert.Equal(colors, Macro2DTextureArray.ConvertBytesToColors(floats));
     }
 
     [Fact]
@@ -93,6 +109,21 @@ public class ToolsTests
         Assert.Contains("popup 角色控制器模式 = 0 [WalkMovement]", output);
         Assert.Contains("RalneviaCharactorMovementController.Movement =  (WalkMovement)", output);
         Assert.Contains("RalneviaCharactorMovementController.IgnoreTimeScale = True", output);
+        Assert.Contains("undo: 忽略时间伸缩", output);
+    }
+
+    public class RunMovement : MovementMode
+    {
+    }
+
+    [Fact]
+    public void MovementInspectorKeepsAModeFromAnotherAssembly()
+    {
+        var controller = new GameObject("runner").AddComponent<RalneviaCharactorMovementController>();
+        controller.Movement = ScriptableObject.CreateInstance<RunMovement>();
+        var output = EditorRun.Run((Action)(() => EditorRun.Open(controller).OnInspectorGUI()));
+        Assert.Contains("popup 角色控制器模式 = 1 [WalkMovement, RunMovement]", output);
+        Assert.IsType<RunMovement>(controller.Movement);
     }
 
     [Fact]
@@ -107,6 +138,7 @@ public class ToolsTests
         public float speed = 1;
         public string title = "a";
         public bool on;
+        public LayerMask layers = 1;
     }
 
     [Fact]
@@ -119,6 +151,7 @@ public class ToolsTests
         HostInput.QueueType("speed", "2.5");
         HostInput.QueueType("title", "b");
         HostInput.QueueClick("on");
+        HostInput.QueueType("layers", "9");
         var trace = new StringWriter();
         var console = System.Console.Out;
         System.Console.SetOut(trace);
@@ -131,7 +164,7 @@ public class ToolsTests
         {
             System.Console.SetOut(console);
         }
-        Assert.Equal((2.5f, "b", true), (settings.speed, settings.title, settings.on));
+        Assert.Equal((2.5f, "b", true, 17), (settings.speed, settings.title, settings.on, settings.layers.value));
         Assert.Contains("dirty: owner", trace.ToString());
     }
 }

@@ -97,7 +97,8 @@ namespace NorreTor.EditorForm
             }
             
             // This may return a new RGBA32 copy, and the format read below then comes from that
-            // copy.
+            // copy, which is destroyed once its colours are read.
+            var source = texture;
             texture = FixFormat(texture);
 
             // 获取原始字节数据
@@ -117,13 +118,17 @@ namespace NorreTor.EditorForm
             // 创建Color数组 原始数据字节码/每个色素的字节数 = 色素总数
             var colors = new Color[width * height];
             // The step equals the pixel size, so i / bytesPerPixel is the pixel index. For
-            // example, RGB24 byte 9 is pixel 3.
-            for (var i = 0; i < rawData.Length; i += bytesPerPixel)
+            // example, RGB24 byte 9 is pixel 3. Only the top mip level, which comes first, is read.
+            for (var i = 0; i < colors.Length * bytesPerPixel; i += bytesPerPixel)
             {
                 var pixelIndex = i / bytesPerPixel;
                 
                 //解析字节
                 ParsePixel(rawData, i,format, ref colors[pixelIndex]);
+            }
+            if (texture != source)
+            {
+                Object.DestroyImmediate(texture);
             }
             return colors;
         }
@@ -162,8 +167,8 @@ namespace NorreTor.EditorForm
         }
         
         /// <summary>
-        /// Bytes map from 0..255 to 0..1, so 128 gives about 0.502. Formats not listed leave color
-        /// untouched.
+        /// Bytes map from 0..255 to 0..1, so 128 gives about 0.502; RGBAFloat holds four floats.
+        /// Formats not listed leave color untouched.
         /// </summary>
         private static void ParsePixel(byte[] data, int startIndex, TextureFormat format, ref Color color)
         {
@@ -188,6 +193,12 @@ namespace NorreTor.EditorForm
                     color.b = data[startIndex + 2] / 255f;
                     // RGB24 has no alpha byte, so every pixel is opaque.
                     color.a = 1f;
+                    break;
+                case TextureFormat.RGBAFloat:
+                    color.r = System.BitConverter.ToSingle(data, startIndex);
+                    color.g = System.BitConverter.ToSingle(data, startIndex + 4);
+                    color.b = System.BitConverter.ToSingle(data, startIndex + 8);
+                    color.a = System.BitConverter.ToSingle(data, startIndex + 12);
                     break;
                 default:
                     Debug.LogError($"不支持的纹理格式转换: {format}");

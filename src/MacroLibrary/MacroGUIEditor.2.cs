@@ -347,8 +347,8 @@ namespace NorreTor.MacroLibrary
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static bool IsNull(this SerializedObject obj)
         {
-            // True when the serialized object has no context object, not when obj itself is null.
-            return obj.context == null;
+            // True when the serialized object has no target object, not when obj itself is null.
+            return obj.targetObject == null;
         }
     }
 }

@@ -280,11 +280,11 @@ namespace NorreTor.MacroLibrary
         #region --- Extend ---
 
         /// <summary>
-        /// `context` is a `UnityEngine.Object`, so `==` uses Unity's overloaded equality, which
+        /// `targetObject` is a `UnityEngine.Object`, so `==` uses Unity's overloaded equality, which
         /// also reports destroyed objects as null. A null `obj` throws rather than returning true.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-        public static bool IsNull(this SerializedObject obj) => obj.context == null;
+        public static bool IsNull(this SerializedObject obj) => obj.targetObject == null;
 
         #endregion
     }

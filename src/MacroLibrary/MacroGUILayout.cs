@@ -12,6 +12,7 @@ using System.Reflection;
 using RalneviaLibrary.Runtime.MacroLibrary;
 using static RalneviaLibrary.Runtime.MacroLibrary.MacroMath;
 using UnityEditor;
+using UnityEditorInternal;
 using UnityEngine;
 
 namespace NorreTor.MacroLibrary
@@ -41,7 +42,8 @@ namespace NorreTor.MacroLibrary
 
         /// <summary>
         /// The exception is logged by its message only and then swallowed, so the caller never sees
-        /// it. `EndHorizontal` still runs, and a null `area` draws an empty group.
+        /// it; only `ExitGUIException`, which ends the GUI event, passes on. `EndHorizontal` still
+        /// runs, and a null `area` draws an empty group.
         /// </summary>
         public static void HorizontalArea(Action area)
         {
@@ -50,7 +52,7 @@ namespace NorreTor.MacroLibrary
             {
                 area?.Invoke();
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is ExitGUIException))
             {
                 RalneviaLogger.CCError(ex.Message);
             }
@@ -70,7 +72,7 @@ namespace NorreTor.MacroLibrary
             {
                 area?.Invoke();
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is ExitGUIException))
             {
                 RalneviaLogger.CCError(ex.Message);
             }
@@ -92,7 +94,7 @@ namespace NorreTor.MacroLibrary
             {
                 if (foldout) area?.Invoke();
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is ExitGUIException))
             {
                 RalneviaLogger.CCError(ex.Message);
             }
@@ -317,9 +319,10 @@ namespace NorreTor.MacroLibrary
                     break;
 
                 case LayerMask layerMaskValue:
-                    // `LayerField` edits a single layer index. The mask passes in and comes back
-                    // through `LayerMask`'s int conversions, so the stored value is that index.
-                    field.SetValue(obj, (LayerMask)EditorGUILayout.LayerField(field.Name, layerMaskValue));
+                    // `MaskField` edits the named layers' bits packed together; they are spread
+                    // back to layer bits before the mask is stored.
+                    int concatenated = EditorGUILayout.MaskField(field.Name, InternalEditorUtility.LayerMaskToConcatenatedLayersMask(layerMaskValue), InternalEditorUtility.layers);
+                    field.SetValue(obj, InternalEditorUtility.ConcatenatedLayersMaskToLayerMask(concatenated));
                     break;
 
                 case Vector4 vector4Value:

@@ -11,10 +11,9 @@ namespace NorreTor.MacroLibrary
         //绘制一个固定大小和方向的三维编辑器
         public static Vector3 SingleAxisArrawHandle(Vector3 position, Vector3 axis, float size)
         {
-            // Scaling by GetHandleSize keeps the arrow the same on-screen size at any distance;
-            // the axis argument is not used, the slider always runs along world X.
+            // Scaling by GetHandleSize keeps the arrow the same on-screen size at any distance.
             float marker = HandleUtility.GetHandleSize(position)*size;
-            return Handles.Slider(position, Vector3.right, marker, Handles.ArrowHandleCap, 1f);
+            return Handles.Slider(position, axis, marker, Handles.ArrowHandleCap, 1f);
         }
         
         /// <summary>

@@ -3,8 +3,8 @@
  * builder as one editable text box and rebuilds the builder when the edited text parses. Expanded,
  * it lists the serialized `contents` array with Add and Delete buttons. The current builder is
  * read by reflection from the drawer's field on the target object, while list edits go through
- * `SerializedProperty`. `GetPropertyHeight` and `OnGUI` share the `isExpanded` flag, so the
- * reserved height matches the chosen mode.
+ * `SerializedProperty`. `GetPropertyHeight` and `OnGUI` share the property's `isExpanded` flag,
+ * so the reserved height matches the chosen mode, and each drawn field keeps its own mode.
  */
 using System.Runtime.CompilerServices;
 using static RalneviaLibrary.Runtime.MacroLibrary.MacroMath;
@@ -16,17 +16,13 @@ namespace NorreTor.MacroLibrary
     [CustomPropertyDrawer(typeof(TextBlockBuilder))]
     public class TextBlockBuilderDrawer : PropertyDrawer
     {
-        /// <summary>
-        /// The flag is kept on the drawer instance rather than in serialized data.
-        /// </summary>
-        private bool isExpanded = false;
         private const float lineHeight = 18f;
         private const float padding = 2f;
 
         public override float GetPropertyHeight(SerializedProperty property, GUIContent label)
         {
             // Collapsed height is one line plus padding above and below: 18 + 2 × 2 = 22.
-            if (!isExpanded) return lineHeight + padding * 2;
+            if (!property.isExpanded) return lineHeight + padding * 2;
 
             // Expanded height for a builder with 3 elements is 20 for the Add row, plus 3 × 20 for
             // the elements, plus 2 of trailing padding, which comes to 82.
@@ -47,25 +43,34 @@ namespace NorreTor.MacroLibrary
             // Print Foldout with label
             Rect labelPosition = new Rect(position.x, position.y, EditorGUIUtility.labelWidth, lineHeight);
             // The foldout occupies the label column, and clicking the label also toggles it.
-            isExpanded = EditorGUI.Foldout(labelPosition, isExpanded, label, true);
+            property.isExpanded = EditorGUI.Foldout(labelPosition, property.isExpanded, label, true);
 
             GetAsTextBlockBuilder(property, out var builder);
 
-            if (!isExpanded)
+            if (!property.isExpanded)
             {
                 // 当构建器折叠时，绘制多行文本框
                 Rect collapsedPosition = new Rect(position.x + EditorGUIUtility.labelWidth, position.y + padding, position.width - EditorGUIUtility.labelWidth, lineHeight);
 
-                string beforeText = builder.ToString();
+                string beforeText = builder?.ToString() ?? string.Empty;
                 string afterText = EditorGUI.TextArea(collapsedPosition, beforeText);
 
                 // The builder is rebuilt only when the text changed and parses. Its contents are
-                // then replaced in place through `Clear` and `Add`, writing to the object directly
-                // instead of through `SerializedProperty`.
+                // then replaced in place through `Clear` and `Add` (a null field takes the new
+                // builder), writing to the object directly, recorded for undo, instead of through
+                // `SerializedProperty`.
                 if (!string.Equals(beforeText, afterText) && TextBlockBuilder.TryParse(afterText, out var newBuilder))
                 {
-                    builder.Clear();
-                    builder.Add(newBuilder);
+                    Undo.RecordObject(property.serializedObject.targetObject, "Edit TextBlockBuilder");
+                    if (builder == null)
+                    {
+                        fieldInfo.SetValue(property.serializedObject.targetObject, newBuilder);
+                    }
+                    else
+                    {
+                        builder.Clear();
+                        builder.Add(newBuilder);
+                    }
                 }
             }
             else

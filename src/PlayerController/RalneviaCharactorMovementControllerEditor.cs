@@ -1,7 +1,8 @@
 /*
  * Custom inspector that lets the user choose the MovementMode subclass used by the controller.
  * OnEnable collects every type in the executing assembly that can be assigned to MovementMode,
- * apart from the base itself, and points the popup at the current Movement's type. On each
+ * apart from abstract ones such as the base itself, and points the popup at the current Movement's
+ * type, which is added to the list when it comes from another assembly. On each
  * inspector pass, a selection that differs from the current Movement's type creates a new instance
  * of it and marks the target dirty. Otherwise the current movement is shown in an object field.
  */
@@ -39,7 +40,7 @@ namespace NorreTor.PlayerController
 			}
 
 			MovementTypes = MacroReflection.GetAllAssignableTypeInExecuteAssembly<MovementMode>()
-				.Where(a => a != typeof(MovementMode)).ToList();
+				.Where(a => a != typeof(MovementMode) && !a.IsAbstract).ToList();
 
 			if (MovementTypes == null || MovementTypes.Count <= 0)
 			{
@@ -49,6 +50,11 @@ namespace NorreTor.PlayerController
 			if (self.Movement != null)
 			{
 				_selectMovementIndex = MovementTypes.IndexOf(self.Movement.GetType());
+				if (_selectMovementIndex < 0)
+				{
+					MovementTypes.Add(self.Movement.GetType());
+					_selectMovementIndex = MovementTypes.Count - 1;
+				}
 			}
 			else
 			{
@@ -76,7 +82,9 @@ namespace NorreTor.PlayerController
 
 			_selectMovementIndex = EditorGUILayout.Popup("角色控制器模式", _selectMovementIndex, MovementTypeNames);
 
-			// This is written straight to the component, not through the serialized object.
+			// This is written straight to the component, not through the serialized object, so it
+			// is recorded for undo, which also marks the component dirty when it changes.
+			Undo.RecordObject(self, "忽略时间伸缩");
 			self.IgnoreTimeScale = EditorGUILayout.Toggle("忽略时间伸缩", self.IgnoreTimeScale);
 
 			if (self.Movement == null || self.Movement.GetType() != MovementTypes[_selectMovementIndex])

@@ -314,26 +314,30 @@ namespace NorreTor.RalneviaComponent
             scrollChatPosition = GUILayout.BeginScrollView(scrollChatPosition, false, true);
 
             {///渲染所有对话
-                foreach (var item in chatSystem.ChatContent)
+                // The send tasks add to the history under the same lock.
+                lock (chatSystem.ChatContent)
                 {
-                    string mes = "<b><size=18>" + chatSystem.GetRoleName(item.role);
-
-                    switch (item.role)
+                    foreach (var item in chatSystem.ChatContent)
                     {
-                        case ChatSystem.ChatRole.user:
-                            MacroGUILayout.LayoutRightLabel(mes, GUILayout.Height(chatBoxMargin));
-                            break;
-                        case ChatSystem.ChatRole.assistant:
-                            GUILayout.Label($"<color={deepseekColor}>" + mes, GUILayout.Height(chatBoxMargin));
-                            break;
-                        // Only user and assistant entries are drawn. System and any other roles
-                        // are skipped, including their spacing.
-                        default:
-                            continue;
-                    }
+                        string mes = "<b><size=18>" + chatSystem.GetRoleName(item.role);
 
-                    GUILayout.TextField(item.content, GUILayout.ExpandHeight(true), GUILayout.MaxWidth(chatRect.width - scrollBarWidth));
-                    GUILayout.Space(chatBoxMargin);
+                        switch (item.role)
+                        {
+                            case ChatSystem.ChatRole.user:
+                                MacroGUILayout.LayoutRightLabel(mes, GUILayout.Height(chatBoxMargin));
+                                break;
+                            case ChatSystem.ChatRole.assistant:
+                                GUILayout.Label($"<color={deepseekColor}>" + mes, GUILayout.Height(chatBoxMargin));
+                                break;
+                            // Only user and assistant entries are drawn. System and any other roles
+                            // are skipped, including their spacing.
+                            default:
+                                continue;
+                        }
+
+                        GUILayout.TextField(item.content, GUILayout.ExpandHeight(true), GUILayout.MaxWidth(chatRect.width - scrollBarWidth));
+                        GUILayout.Space(chatBoxMargin);
+                    }
                 }
                 scrollMaxPosition.x = scrollChatPosition.x;
                 // Records the largest scroll y reached so far, and it never decreases.

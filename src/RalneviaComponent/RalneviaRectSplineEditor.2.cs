@@ -71,6 +71,12 @@ namespace NorreTor.RalneviaComponent
                 return;
             }
 
+            // Camera.current is the scene view's camera while the scene view draws.
+            if (camera == null)
+            {
+                camera = Camera.current;
+            }
+
             // 强制刷新UI
             script.UpdateRectDepend();
 
@@ -154,7 +160,7 @@ namespace NorreTor.RalneviaComponent
             }
 
             // 动画时间衰减
-            selectAnimationTime = Mathf.Min(selectAnimationTime - 0.02f, selectAnimationTimeMax);
+            selectAnimationTime = Mathf.Clamp(selectAnimationTime - 0.02f, 0, selectAnimationTimeMax);
         }
 
         public override void OnInspectorGUI()
@@ -354,6 +360,7 @@ namespace NorreTor.RalneviaComponent
             point.EndHandle = script.TransformWorldToAnchor(newEndHandlePosition);
 
             // 应用脚本中的点
+            Undo.RecordObject(script, "Move Spline Point");
             script.ralneviaSpline[selectSplineIndex] = point;
         }
 
@@ -378,6 +385,7 @@ namespace NorreTor.RalneviaComponent
 
         private void SetSplineValue(RalneviaRectSplinePath spline, float value)
         {
+            Undo.RecordObject(spline, "Sync AttachValue");
             // 读取该项目的所有点
             for (int i = 0; i < spline.ralneviaSpline.Count; i++)
             {

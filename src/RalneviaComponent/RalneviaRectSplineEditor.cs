@@ -78,7 +78,7 @@ namespace NorreTor.RalneviaComponent
 
         /// <summary>
         /// Caches the target and a camera. OnInspectorGUI replaces a null camera with the last
-        /// scene view camera or the main camera.
+        /// scene view camera or the main camera, and OnSceneGUI with the scene view's camera.
         /// </summary>
         void OnEnable()
         {
@@ -111,6 +111,12 @@ namespace NorreTor.RalneviaComponent
             if (script.ralneviaSpline.Count <= 0)
             {
                 return;
+            }
+
+            // Camera.current is the scene view's camera while the scene view draws.
+            if (camera == null)
+            {
+                camera = Camera.current;
             }
 
             // Called before any point, handle or anchor conversion is queried in this pass.
@@ -195,9 +201,8 @@ namespace NorreTor.RalneviaComponent
                     EventType.Repaint);
             }
 
-            // Decays the timer once per call after the loop. Only the upper end is capped, so the
-            // time can fall below zero while nothing is hovered.
-            selectAnimationTime = Mathf.Min(selectAnimationTime - 0.02f, selectAnimationTimeMax);
+            // Decays the timer once per call after the loop, down to zero while nothing is hovered.
+            selectAnimationTime = Mathf.Clamp(selectAnimationTime - 0.02f, 0, selectAnimationTimeMax);
         }
 
         public override void OnInspectorGUI()
@@ -416,7 +421,9 @@ namespace NorreTor.RalneviaComponent
             localRectPoint.EndHandle = script.TransformWorldToAnchor(newEndHandle);
 
 
-            // Writes the edited point back into the component's list.
+            // Writes the edited point back into the component's list; Unity keeps an undo step
+            // only when the point changed.
+            Undo.RecordObject(script, "Move Spline Point");
             script.ralneviaSpline[selectSplineIndex] = localRectPoint;
         }
 
@@ -452,6 +459,7 @@ namespace NorreTor.RalneviaComponent
         /// </summary>
         void SetSplineValue(RalneviaRectSplinePath spline, float value)
         {
+            Undo.RecordObject(spline, "Sync AttachValue");
             for (int i = 0; i < spline.ralneviaSpline.Count; i++)
             {
                 RectSplinePoint point = spline.ralneviaSpline[i];

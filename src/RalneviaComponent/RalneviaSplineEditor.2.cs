@@ -214,9 +214,9 @@ namespace NorreTor.RalneviaComponent
 
                 // A handle nearer the point than the threshold draws no gizmo, so the points stay
                 // clickable, but it still returns the carried-over position so the write-back
-                // below keeps it in step.
+                // below keeps it in step; like a drawn one, it is returned in world space.
                 if (Vector3.Distance(handlePos, originPosition) < hidePointThreshold)
-                    return local;
+                    return GetAutoPoint(local);
 
 
                 return Handles.PositionHandle(
@@ -247,6 +247,8 @@ namespace NorreTor.RalneviaComponent
             tempSP.StartHandle = SetAutoPoint(nsh);
             tempSP.EndHandle = SetAutoPoint(neh);
 
+            // Unity keeps an undo step only when the point changed.
+            Undo.RecordObject(script, "Move Spline Point");
             script.ralneviaSpline[selectSplineIndex] = tempSP;
         }
 

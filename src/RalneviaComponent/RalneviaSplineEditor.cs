@@ -111,9 +111,10 @@ namespace NorreTor.RalneviaComponent
             // 清理可能存在的旧调试对象
             if (script.BakeTree != null)
             {
-                // Stops debug drawing for the current tree so a fresh inspector does not carry
-                // over earlier debug state.
+                // Stops debug drawing for the current tree, and turns the toggle off to match, so
+                // a fresh inspector does not carry over earlier debug state.
                 OctreeDebugger.StopDebug(script.BakeTree);
+                enableOctreeDebug = false;
             }
         }
         private void OnSceneGUI()
@@ -377,8 +378,8 @@ namespace NorreTor.RalneviaComponent
                 if (Vector3.Distance(handlePos, originPosition) < hidePointThreshold)
                 {
                     // A hidden handle returns its followed position without drawing, so it still
-                    // moves with the point.
-                    return lastHandle;
+                    // moves with the point; like a drawn one, it is returned in world space.
+                    return GetAutoPoint(lastHandle);
                 }
                 // The drawn handle is oriented by the point's rotation unless
                 // HandleUseWorldRotation is set.
@@ -406,6 +407,8 @@ namespace NorreTor.RalneviaComponent
             setPoint.Rotation = SetAutoRotate(newOriginRotation);
             setPoint.StartHandle = SetAutoPoint(lastStartHandle);
             setPoint.EndHandle = SetAutoPoint(lastEndHandle);
+            // Unity keeps an undo step only when the point changed.
+            Undo.RecordObject(script, "Move Spline Point");
             script.ralneviaSpline[selectSplineIndex] = setPoint;
         }
 

@@ -184,7 +184,7 @@ namespace NorreTor.RalneviaComponent
                 GUILayout.Label("将对方注册码放置此处，点击验证后再设定时间，随后再生成，即可获得可用注册码");
                 GUILayout.Label("目标机器：" + otherMachineName);
 
-                GUILayout.Label(new DateTime(startTick).ToString("yyyy-MM-dd hh:mm"));
+                GUILayout.Label(new DateTime(startTick).ToString("yyyy-MM-dd HH:mm"));
                 startTick = EditorGUILayout.LongField("起始时刻", startTick);
                 GUILayout.BeginHorizontal();
                 if (GUILayout.Button("设定为从现在开始"))
@@ -200,7 +200,7 @@ namespace NorreTor.RalneviaComponent
                     startTick = startTick - 864000000000L;
                 }
                 GUILayout.EndHorizontal();
-                GUILayout.Label(new DateTime(endTick).ToString("yyyy-MM-dd hh:mm"));
+                GUILayout.Label(new DateTime(endTick).ToString("yyyy-MM-dd HH:mm"));
                 endTick = EditorGUILayout.LongField("结束时刻", endTick);
                 GUILayout.BeginHorizontal();
                 if (GUILayout.Button("设定为从现在开始"))

@@ -281,7 +281,7 @@ namespace NorreTor.RalneviaComponent
 
 
                 // Shows the tick value as a date; zero ticks displays as 0001-01-01.
-                GUILayout.Label(new System.DateTime(startTick).ToString("yyyy-MM-dd hh:mm"));
+                GUILayout.Label(new System.DateTime(startTick).ToString("yyyy-MM-dd HH:mm"));
                 startTick = EditorGUILayout.LongField("起始时刻", startTick);
                 GUILayout.BeginHorizontal();
                 if (GUILayout.Button("设定为从现在开始"))
@@ -300,7 +300,7 @@ namespace NorreTor.RalneviaComponent
                 }
                 GUILayout.EndHorizontal();
 
-                GUILayout.Label(new System.DateTime(endTick).ToString("yyyy-MM-dd hh:mm"));
+                GUILayout.Label(new System.DateTime(endTick).ToString("yyyy-MM-dd HH:mm"));
                 endTick = EditorGUILayout.LongField("结束时刻", endTick);
                 GUILayout.BeginHorizontal();
                 if (GUILayout.Button("设定为从现在开始"))

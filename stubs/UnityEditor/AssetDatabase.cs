@@ -178,6 +178,14 @@ namespace UnityEditor
         public static void RaiseChanged() => selectionChanged?.Invoke();
     }
 
+    /// <summary>
+    /// Nothing is kept to undo: a recorded change is printed, as Unity marks the object dirty.
+    /// </summary>
+    public static class Undo
+    {
+        public static void RecordObject(UnityEngine.Object objectToUndo, string name) => HostInput.Trace("undo: " + name + " on " + objectToUndo?.name);
+    }
+
     public static class EditorUtility
     {
         static readonly Dictionary<int, UnityEngine.Object> ids = new Dictionary<int, UnityEngine.Object>();

@@ -160,7 +160,45 @@ namespace UnityEditor.EditorTools
 
 namespace UnityEditorInternal
 {
-    internal static class NamespaceMarker
+    /// <summary>
+    /// The project's named layers are Unity's built-in ones; layer 3 has no name.
+    /// </summary>
+    public static class InternalEditorUtility
     {
+        static readonly int[] layerNumbers = { 0, 1, 2, 4, 5 };
+
+        public static string[] layers => new[] { "Default", "TransparentFX", "Ignore Raycast", "Water", "UI" };
+
+        /// <summary>
+        /// Bit i of the result is the bit of the i-th named layer in the mask.
+        /// </summary>
+        public static int LayerMaskToConcatenatedLayersMask(LayerMask mask)
+        {
+            int concatenated = 0;
+            for (int i = 0; i < layerNumbers.Length; i++)
+            {
+                if ((mask.value & (1 << layerNumbers[i])) != 0)
+                {
+                    concatenated |= 1 << i;
+                }
+            }
+            return concatenated;
+        }
+
+        /// <summary>
+        /// The named layers' bits, spread back from bit i to the i-th named layer.
+        /// </summary>
+        public static LayerMask ConcatenatedLayersMaskToLayerMask(int concatenatedLayersMask)
+        {
+            int mask = 0;
+            for (int i = 0; i < layerNumbers.Length; i++)
+            {
+                if ((concatenatedLayersMask & (1 << i)) != 0)
+                {
+                    mask |= 1 << layerNumbers[i];
+                }
+            }
+            return mask;
+        }
     }
 }

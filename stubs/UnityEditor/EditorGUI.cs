@@ -119,7 +119,7 @@ namespace UnityEditor
         public static UnityEngine.Object ObjectField(string label, UnityEngine.Object obj, Type objType, bool allowSceneObjects, params GUILayoutOption[] options) => EditorGUI.Obj(label, obj);
         public static UnityEngine.Object ObjectField(string label, UnityEngine.Object obj, Type objType, params GUILayoutOption[] options) => EditorGUI.Obj(label, obj);
         public static Color ColorField(string label, Color value, params GUILayoutOption[] options) => HostInput.Field("color", label, value);
-        public static int LayerField(string label, int layer, params GUILayoutOption[] options) => HostInput.Field("layer", label, layer);
+        public static int MaskField(string label, int mask, string[] displayedOptions, params GUILayoutOption[] options) => HostInput.Field("mask", label, mask);
         public static Vector2 Vector2Field(string label, Vector2 value, params GUILayoutOption[] options) => HostInput.Field("vector2", label, value);
         public static Vector3 Vector3Field(string label, Vector3 value, params GUILayoutOption[] options) => HostInput.Field("vector3", label, value);
         public static Vector4 Vector4Field(string label, Vector4 value, params GUILayoutOption[] options) => HostInput.Field("vector4", label, value);

@@ -31,7 +31,6 @@ namespace UnityEditor
     public class SerializedObject
     {
         public UnityEngine.Object targetObject { get; }
-        public UnityEngine.Object context => targetObject;
         public SerializedObject(UnityEngine.Object obj)
         {
             targetObject = obj;
@@ -88,6 +87,16 @@ namespace UnityEditor
         readonly Action<object> set;
         readonly Type type;
         public FieldInfo fieldInfo { get; }
+        static readonly Dictionary<(UnityEngine.Object, string), bool> expanded = new Dictionary<(UnityEngine.Object, string), bool>();
+
+        /// <summary>
+        /// Whether the property is unfolded, kept per object and path from one pass to the next.
+        /// </summary>
+        public bool isExpanded
+        {
+            get => expanded.TryGetValue((serializedObject.targetObject, propertyPath), out var e) && e;
+            set => expanded[(serializedObject.targetObject, propertyPath)] = value;
+        }
 
         SerializedProperty(SerializedObject so, string name, string path, Type type, Func<object> get, Action<object> set, FieldInfo fi)
         {

@@ -205,6 +205,7 @@ namespace UnityEngine
         /// The pixels as set; reads see them at once.
         /// </summary>
         internal Color[] pixels;
+        readonly bool mipChain;
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
         {
         }
@@ -213,24 +214,38 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
             format = textureFormat;
+            this.mipChain = mipChain;
             pixels = new Color[width * height];
         }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) : this(width, height, textureFormat, mipChain)
         {
         }
         /// <summary>
-        /// The pixels in the texture's format (8-bit formats as bytes, RGBAFloat as floats).
+        /// The pixels in the texture's format (8-bit formats as bytes, RGBAFloat as floats), then
+        /// with a mip chain each smaller level down to 1x1, point-sampled from the top level.
         /// </summary>
         public byte[] GetRawTextureData()
         {
+            var levels = pixels.AsEnumerable();
+            int levelWidth = width;
+            int levelHeight = height;
+            while (mipChain && (levelWidth > 1 || levelHeight > 1))
+            {
+                levelWidth = Math.Max(1, levelWidth / 2);
+                levelHeight = Math.Max(1, levelHeight / 2);
+                int w = levelWidth;
+                int columnStep = width / levelWidth;
+                int rowStep = height / levelHeight;
+                levels = levels.Concat(Enumerable.Range(0, levelWidth * levelHeight).Select(i => pixels[i / w * rowStep * width + i % w * columnStep]));
+            }
             if (format == TextureFormat.RGBAFloat)
             {
-                return pixels
+                return levels
                     .SelectMany(c => new[] { c.r, c.g, c.b, c.a })
                     .SelectMany(BitConverter.GetBytes)
                     .ToArray();
             }
-            return pixels.SelectMany(c =>
+            return levels.SelectMany(c =>
             {
                 Color32 b = c;
                 return format == TextureFormat.RGB24 ? new[] { b.r, b.g, b.b }

@@ -91,6 +91,13 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>
+    /// Thrown to end the current GUI event, as a picker control does.
+    /// </summary>
+    public class ExitGUIException : Exception
+    {
+    }
+
     public static class GUIUtility
     {
         static int next;

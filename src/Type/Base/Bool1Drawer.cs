@@ -31,7 +31,12 @@ namespace NorreTor.Type.Base
             // 绘制布尔值复选框
             Rect boolRect = new Rect(currentX, position.y, boolWidth, position.height);
             // Reads bit 0 of axis and repacks the toggle through Bool1's conversion to int.
-            axisProp.intValue = new Bool1(EditorGUI.Toggle(boolRect, axisProp.intValue.GetEnumIndex(0)));
+            int packed = new Bool1(EditorGUI.Toggle(boolRect, axisProp.intValue.GetEnumIndex(0)));
+            // Written only when changed, so several selected objects keep their own values.
+            if (packed != axisProp.intValue)
+            {
+                axisProp.intValue = packed;
+            }
 
             EditorGUI.EndProperty();
         }

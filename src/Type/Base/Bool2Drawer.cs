@@ -45,7 +45,12 @@ namespace NorreTor.Type.Base
             }
 
             // 将布尔值打包成 Bool2 对象并保存到 property 中
-            axisProp.intValue = new Bool2(bools[0], bools[1]);
+            int packed = new Bool2(bools[0], bools[1]);
+            // Written only when changed, so several selected objects keep their own values.
+            if (packed != axisProp.intValue)
+            {
+                axisProp.intValue = packed;
+            }
 
 
             EditorGUI.EndProperty();

@@ -44,7 +44,12 @@ namespace NorreTor.Type.Base
             }
 
             // 将布尔值打包成 Bool3 对象并保存到 property 中
-            axisProp.intValue = new Bool3(bools[0], bools[1], bools[2]);
+            int packed = new Bool3(bools[0], bools[1], bools[2]);
+            // Written only when changed, so several selected objects keep their own values.
+            if (packed != axisProp.intValue)
+            {
+                axisProp.intValue = packed;
+            }
 
             EditorGUI.EndProperty();
         }

@@ -39,7 +39,12 @@ namespace NorreTor.Type.Base
 
 			// Flag 0 is read, shown as one toggle and repacked into the int through the Bool1
 			// constructor and cast.
-			_axis.intValue = (int)new Bool1(EditorGUI.Toggle(fieldRect_x, _axis.intValue.GetEnumIndex(0)));
+			int packed = (int)new Bool1(EditorGUI.Toggle(fieldRect_x, _axis.intValue.GetEnumIndex(0)));
+			// Written only when changed, so several selected objects keep their own values.
+			if (packed != _axis.intValue)
+			{
+				_axis.intValue = packed;
+			}
 
 			EditorGUI.EndProperty();
 		}
@@ -93,7 +98,12 @@ namespace NorreTor.Type.Base
 				enums[i] = EditorGUI.Toggle(fieldRect_x, _axis.intValue.GetEnumIndex(i));
 			}
 
-			_axis.intValue = (int)new Bool2(enums[0],enums[1]);
+			int packed = (int)new Bool2(enums[0],enums[1]);
+			// Written only when changed, so several selected objects keep their own values.
+			if (packed != _axis.intValue)
+			{
+				_axis.intValue = packed;
+			}
 
 			EditorGUI.EndProperty();
 		}
@@ -139,7 +149,12 @@ namespace NorreTor.Type.Base
 				enums[i] = EditorGUI.Toggle(fieldRect_x, _axis.intValue.GetEnumIndex(i));
 			}
 
-			_axis.intValue = (int)new Bool3(enums[0],enums[1],enums[2]);
+			int packed = (int)new Bool3(enums[0],enums[1],enums[2]);
+			// Written only when changed, so several selected objects keep their own values.
+			if (packed != _axis.intValue)
+			{
+				_axis.intValue = packed;
+			}
 
 			EditorGUI.EndProperty();
 		}
@@ -180,7 +195,11 @@ namespace NorreTor.Type.Base
                 // so other flags in the same element stay as they were.
                 bool enumValue = EditorGUI.Toggle(fieldRect_x, _booleans.GetArrayElementAtIndex(value).intValue.GetEnumIndex(index));
                 MacroMath.SetEnumIndex(ref arrayEnumValue, index, enumValue);
-                _booleans.GetArrayElementAtIndex(value).intValue = arrayEnumValue;
+                // Written only when changed, so several selected objects keep their own values.
+                if (arrayEnumValue != _booleans.GetArrayElementAtIndex(value).intValue)
+                {
+                    _booleans.GetArrayElementAtIndex(value).intValue = arrayEnumValue;
+                }
             }
 
             EditorGUI.EndProperty();

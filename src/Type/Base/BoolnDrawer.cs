@@ -45,7 +45,11 @@ namespace NorreTor.Type.Base
                        .GetEnumIndex(offset));
                 MacroMath.SetEnumIndex(ref intValue, offset, bol);
 
-                booleanValueProp.GetArrayElementAtIndex(index).intValue = intValue;
+                // Written only when changed, so several selected objects keep their own values.
+                if (intValue != booleanValueProp.GetArrayElementAtIndex(index).intValue)
+                {
+                    booleanValueProp.GetArrayElementAtIndex(index).intValue = intValue;
+                }
             }
 
             

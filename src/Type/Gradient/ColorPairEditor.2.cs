@@ -24,7 +24,12 @@ namespace NorreTor.Type.Gradient
 
             EditorGUI.LabelField(new Rect(position.x, position.y, labelWidth, position.height), label);
             Rect xRect = new Rect(position.x + labelWidth, position.y, xWidth, position.height);
-            xProp.floatValue = EditorGUI.FloatField(xRect, xProp.floatValue);
+            float newX = EditorGUI.FloatField(xRect, xProp.floatValue);
+            // Written only when changed, so several selected objects keep their own values.
+            if (newX != xProp.floatValue)
+            {
+                xProp.floatValue = newX;
+            }
 
 
 
@@ -32,9 +37,12 @@ namespace NorreTor.Type.Gradient
             // px more as a right margin.
             Rect colorRect = new Rect(xRect.xMax+20,position.y, position.width-labelWidth-xRect.width-30, position.height);
             
-            // Writing back every frame is harmless because BeginProperty/EndProperty bracket both
-            // fields for prefab override and multi-edit display.
-            colorProp.colorValue = EditorGUI.ColorField(colorRect, colorProp.colorValue);
+            Color newColor = EditorGUI.ColorField(colorRect, colorProp.colorValue);
+            // Written only when changed, so several selected objects keep their own values.
+            if (newColor != colorProp.colorValue)
+            {
+                colorProp.colorValue = newColor;
+            }
 
             EditorGUI.EndProperty();
 

@@ -23,12 +23,22 @@ namespace NorreTor.Type.Gradient
             Rect fieldRect_x = new Rect(position.x + defaultLabelWidth,
                 position.y, 60f, position.height);
 
-            x.floatValue = EditorGUI.FloatField(fieldRect_x, x.floatValue);
+            float newX = EditorGUI.FloatField(fieldRect_x, x.floatValue);
+            // Written only when changed, so several selected objects keep their own values.
+            if (newX != x.floatValue)
+            {
+                x.floatValue = newX;
+            }
 
             Rect fieldRect_color = new Rect(fieldRect_x.xMax + 20f, position.y,
                 position.width - defaultLabelWidth - fieldRect_x.width - 30f, position.height);
 
-            color.colorValue = EditorGUI.ColorField(fieldRect_color, color.colorValue);
+            Color newColor = EditorGUI.ColorField(fieldRect_color, color.colorValue);
+            // Written only when changed, so several selected objects keep their own values.
+            if (newColor != color.colorValue)
+            {
+                color.colorValue = newColor;
+            }
 
             EditorGUI.EndProperty();
         }

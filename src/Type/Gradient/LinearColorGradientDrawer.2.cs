@@ -28,9 +28,12 @@ namespace NorreTor.Type.Gradient
 
             colorGradient = property.FindPropertyRelative("colorGradient");
 
-            // Draws a color field on the colorGradient property before the drawer's own label is
+            // Draws a color field on the first pair's color before the drawer's own label is
             // drawn in the same rect.
-            test(position, colorGradient, label);
+            if (colorGradient.arraySize > 0)
+            {
+                test(position, colorGradient.GetArrayElementAtIndex(0).FindPropertyRelative("color"), label);
+            }
 
 
             EditorGUI.BeginProperty(position, label, property);
@@ -69,14 +72,14 @@ namespace NorreTor.Type.Gradient
         }
 
         /// <summary>
-        /// When no texture is assigned, a new one is made; the local reassignment does not reach
-        /// the caller or the field.
+        /// When no texture is assigned, a new one is made and kept in the field for the next calls.
         /// </summary>
         protected void DrawSliderColor(Texture2D tex, int xSize, ColorPair[] colorPoints)
         {
             if (!tex)
             {
                 tex = MakeTexture(xSize, 2);
+                SliderTexture = tex;
             }
         }
 

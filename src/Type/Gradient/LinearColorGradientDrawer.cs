@@ -1,9 +1,9 @@
 /*
  * Draws an inspector row for a property that holds a "colorGradient" array of x/colour pairs.
  * Non-Generic properties get Unity's default field instead. Otherwise OnGUI draws a colour field
- * with a small button through test, then the label. It then copies the array into the cached
- * colors field and passes it to DrawSliderColor. The cache lives on the drawer instance and is
- * reused between OnGUI calls.
+ * for the first pair's colour with a small button through test, then the label. It then copies
+ * the array into the cached colors field and passes it to DrawSliderColor. The cache and the
+ * slider texture live on the drawer instance and are reused between OnGUI calls.
  */
 using UnityEngine;
 using UnityEditor;
@@ -29,7 +29,10 @@ namespace NorreTor.Type.Gradient
 
             colorGradient = property.FindPropertyRelative("colorGradient");
 
-            test(position, colorGradient, label);
+            if (colorGradient.arraySize > 0)
+            {
+                test(position, colorGradient.GetArrayElementAtIndex(0).FindPropertyRelative("color"), label);
+            }
 
             EditorGUI.BeginProperty(position, label, property);
 
@@ -66,8 +69,9 @@ namespace NorreTor.Type.Gradient
             if (!tex)
             {
                 // With no texture assigned, a xSize-by-2 texture is made, so the call on OnGUI
-                // builds a 32-by-2 one.
+                // builds a 32-by-2 one, and kept for the next calls.
                 tex = MakeTexture(xSize, 2);
+                SliderTexture = tex;
             }
         }
         public static Texture2D MakeTexture(int width, int height)

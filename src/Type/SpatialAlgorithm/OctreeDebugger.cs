@@ -201,9 +201,12 @@ namespace NorreTor.Type.SpatialAlgorithm
         private static void UpdateDebugTree(object treeObj, DebugData debugData)
         {
             // The timestamp is advanced before the reflection checks, so a tree that fails them is
-            // still retried only once per interval.
+            // still retried only once per interval. Between updates the last stats are drawn again.
             if (Time.time - debugData.lastUpdateTime < debugData.settings.updateInterval)
+            {
+                DrawTreeGeneric(treeObj, debugData.settings, debugData.stats);
                 return;
+            }
 
             debugData.lastUpdateTime = Time.time;
 
@@ -474,7 +477,7 @@ namespace NorreTor.Type.SpatialAlgorithm
         private static void DrawTreeGeneric(object tree, DebugSettings settings, OctreeStats stats)
         {
             // Unlike DrawTree, this checks only the tree and the drawing flag, because the stats
-            // were just filled by UpdateDebugTree.
+            // were filled by UpdateDebugTree.
             if (tree == null || !settings.enableDebugDrawing)
                 return;
 

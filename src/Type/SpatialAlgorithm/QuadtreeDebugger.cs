@@ -52,9 +52,9 @@ namespace NorreTor.Type.SpatialAlgorithm
             public Vector2 center;
         }
         
-        private static Dictionary<QuadTree<object>, DebugData> debugTrees = new Dictionary<QuadTree<object>, DebugData>();
-        private static Dictionary<QuadTree<object>, QuadtreeStats> treeStats = new Dictionary<QuadTree<object>, QuadtreeStats>();
-        private static Dictionary<QuadTree<object>, List<NodeInfo>> nodeInfos = new Dictionary<QuadTree<object>, List<NodeInfo>>();
+        private static Dictionary<object, DebugData> debugTrees = new Dictionary<object, DebugData>();
+        private static Dictionary<object, QuadtreeStats> treeStats = new Dictionary<object, QuadtreeStats>();
+        private static Dictionary<object, List<NodeInfo>> nodeInfos = new Dictionary<object, List<NodeInfo>>();
         
         [System.Serializable]
         private class DebugData
@@ -66,7 +66,7 @@ namespace NorreTor.Type.SpatialAlgorithm
         public static void StartDebug<T>(QuadTree<T> tree, DebugSettings settings)
         {
             if (tree == null) return;
-            if (!(tree is QuadTree<object> qt)) return;
+            object qt = tree;
             
             if (!debugTrees.ContainsKey(qt))
             {
@@ -83,7 +83,7 @@ namespace NorreTor.Type.SpatialAlgorithm
         public static void StopDebug<T>(QuadTree<T> tree)
         {
             if (tree == null) return;
-            if (!(tree is QuadTree<object> qt)) return;
+            object qt = tree;
             
             if (debugTrees.ContainsKey(qt))
             {
@@ -95,8 +95,8 @@ namespace NorreTor.Type.SpatialAlgorithm
         
         public static void UpdateAllDebug()
         {
-            var keysToRemove = new List<QuadTree<object>>();
-            var keys = new List<QuadTree<object>>(debugTrees.Keys);
+            var keysToRemove = new List<object>();
+            var keys = new List<object>(debugTrees.Keys);
             
             foreach (var tree in keys)
             {
@@ -124,12 +124,12 @@ namespace NorreTor.Type.SpatialAlgorithm
         public static QuadtreeStats GetDebugStats<T>(QuadTree<T> tree)
         {
             if (tree == null) return null;
-            if (!(tree is QuadTree<object> qt)) return null;
+            object qt = tree;
             
             return treeStats.ContainsKey(qt) ? treeStats[qt] : null;
         }
         
-        private static void UpdateDebugTree(QuadTree<object> tree)
+        private static void UpdateDebugTree(object tree)
         {
             if (!debugTrees.ContainsKey(tree)) return;
             
@@ -172,7 +172,8 @@ namespace NorreTor.Type.SpatialAlgorithm
             if (node == null) return;
             
             var nodeType = node.GetType();
-            var flags = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance;
+            // Node fields are non-public, as the root and its boundary are.
+            var flags = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
             
             // 检查节点是否具有所需的字段结构
             var boundaryField = nodeType.GetField("boundary", flags);
@@ -241,7 +242,7 @@ namespace NorreTor.Type.SpatialAlgorithm
             }
         }
         
-        private static void DrawTree(QuadTree<object> tree, DebugSettings settings)
+        private static void DrawTree(object tree, DebugSettings settings)
         {
             if (!nodeInfos.ContainsKey(tree)) return;
             

@@ -45,19 +45,24 @@ namespace RalneviaLibrary.Runtime.Type
         }
 
         // 用于跟踪当前的PlayMode状态
-        static PlayModeStateChange playModeState = PlayModeStateChange.EnteredPlayMode;
+        static PlayModeStateChange playModeState = PlayModeStateChange.EnteredEditMode;
 
 
         private static void OnPlayModeStateChanged(PlayModeStateChange state)
         {
-            // These flags are only ever set to true, never back to false. After the first
-            // transition of each kind they stay set, so the current state is playModeState.
+            // Each transition sets one flag and clears the other.
             if (state == PlayModeStateChange.EnteredPlayMode
                 || state == PlayModeStateChange.ExitingEditMode)
+            {
                 IsPlayMode = true;
+                IsEditorMode = false;
+            }
             if (state == PlayModeStateChange.ExitingPlayMode
                 || state == PlayModeStateChange.EnteredEditMode)
+            {
                 IsEditorMode = true;
+                IsPlayMode = false;
+            }
 
 
             // 更新当前PlayMode状态
