@@ -30,7 +30,7 @@ namespace NorreTor.RalneviaComponent
         private const int CHATBOX_SIDE_MARGIN = 50;
         private const int CHATBOX_BOTTOM_MARGIN = 50;
         private const float userEnterButtonHeight = 20;
-        private const float userEnterButtonWigth = 60;
+        private const float userEnterButtonWidth = 60;
         private const float settingViewHeight = 200;
         private const float scrollBarWidth = 20;
         /// <summary>
@@ -176,7 +176,7 @@ namespace NorreTor.RalneviaComponent
                 LoadChatFile();
                 if (chatSystem == null)
                 {
-                    CreatNewChatSystem();
+                    CreateNewChatSystem();
                 }
 
             }
@@ -275,7 +275,7 @@ namespace NorreTor.RalneviaComponent
 
                 // This is drawn last so the title and its shadow appear on top of the chat
                 // content.
-                MacroGUILayout.LayoutShadowLabel(chatContentRect, shadowLabelOffset, $"<b><size=42><color={userRoleColor}90>Ralnevia AIChat</color> <color={deepseekColor}90>Deepseek</color></size></b>", $"<b><size=42><color=#00000080>Ralnevia AIChat</color> <color=#00000080>Deepseek</color></size></b>");
+                MacroGUILayout.LayoutShadowLabel(chatContentRect, shadowLabelOffset, $"<b><size=42><color={userRoleColor}90>Ralnevia AIChat</color> <color={deepseekColor}90>Deepseek</color></size></b>", "<b><size=42><color=#00000080>Ralnevia AIChat</color> <color=#00000080>Deepseek</color></size></b>");
             }
         }
 
@@ -456,7 +456,7 @@ namespace NorreTor.RalneviaComponent
             GUILayout.EndArea();
 
             // The send button is 60 px wide and aligned to the right edge of the text area.
-            if (GUI.Button(Rect.MinMaxRect(chatTypeInRect.xMax - userEnterButtonWigth - 5, chatTypeInRect.yMax + 5, chatTypeInBorderRect.xMax - 5, chatTypeInBorderRect.yMax - 5), "发送"))
+            if (GUI.Button(Rect.MinMaxRect(chatTypeInRect.xMax - userEnterButtonWidth - 5, chatTypeInRect.yMax + 5, chatTypeInBorderRect.xMax - 5, chatTypeInBorderRect.yMax - 5), "发送"))
             {
                 SendMessage(typeInChatContentString);
 
@@ -501,18 +501,18 @@ namespace NorreTor.RalneviaComponent
 
 
 
-        private Rect MakeCahtBoxRect(Rect parentRect, float yOffset, float height, bool isLeft)
+        private Rect MakeChatBoxRect(Rect parentRect, float yOffset, float height, bool isLeft)
         {
             return Rect.MinMaxRect(
-                              isLeft ? parentRect.xMin : parentRect.xMin + 50,
+                              isLeft ? parentRect.xMin : parentRect.xMin + CHATBOX_SIDE_MARGIN,
                   parentRect.yMin + yOffset,
-                  isLeft ? parentRect.xMax - 50 : parentRect.xMax,
+                  isLeft ? parentRect.xMax - CHATBOX_SIDE_MARGIN : parentRect.xMax,
                   parentRect.yMin + yOffset + height
               );
         }
 
 
-        private void CreatNewChatSystem()
+        private void CreateNewChatSystem()
         {
 
             // The current text of the input box is passed to the ChatSystem constructor, and the
@@ -526,7 +526,7 @@ namespace NorreTor.RalneviaComponent
         {
             if (chatSystem == null)
             {
-                CreatNewChatSystem();
+                CreateNewChatSystem();
             }
             return chatSystem;
         }

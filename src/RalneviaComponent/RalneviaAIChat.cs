@@ -131,7 +131,7 @@ namespace NorreTor.RalneviaComponent
         /// Time of the newest log line, set by HandleLog and read by Update for the quiet-period
         /// check.
         /// </summary>
-        private DateTime lastLongDatetime;
+        private DateTime lastLogDatetime;
         /// <summary>
         /// 用户操作事件
         /// </summary>
@@ -147,7 +147,7 @@ namespace NorreTor.RalneviaComponent
         private const int CHATBOX_SIDE_MARGIN = 50;
         private const int CHATBOX_BOTTOM_MARGIN = 50;
         private const float userEnterButtonHeight = 20;
-        private const float userEnterButtonWigth = 60;
+        private const float userEnterButtonWidth = 60;
         /// <summary>
         /// 设置区高度
         /// </summary>
@@ -316,7 +316,7 @@ namespace NorreTor.RalneviaComponent
                 LoadChatFile();
                 if (chatSystem is null)
                 {
-                    CreatNewChatSystem();
+                    CreateNewChatSystem();
                 }
             }
             myChatMessage = null;
@@ -369,7 +369,7 @@ namespace NorreTor.RalneviaComponent
                     // Sends once the current ticks pass the last log time plus the three-second
                     // span; a log every second keeps pushing the send back until the console goes
                     // quiet.
-                    if (DateTime.Now.Ticks> (long)(lastLongDatetime+ waitForLogSilent))
+                    if (DateTime.Now.Ticks> lastLogDatetime+ waitForLogSilent)
                     {
                         SendMessage(accumulativeError.ToString());
                         accumulativeError.Clear();
@@ -435,7 +435,7 @@ namespace NorreTor.RalneviaComponent
                     break;
             }
 
-            lastLongDatetime = DateTime.Now;
+            lastLogDatetime = DateTime.Now;
         }
 
         /// <summary>
@@ -532,7 +532,7 @@ namespace NorreTor.RalneviaComponent
                     autoAskChatError = LayoutBoolField("自动询问错误信息", autoAskChatError);
                     break;
                 default:
-                    GUILayout.Label($"<size=28>None Element</size>");
+                    GUILayout.Label("<size=28>None Element</size>");
                     break;
             }
             GUILayout.EndVertical();
@@ -563,7 +563,7 @@ namespace NorreTor.RalneviaComponent
 
             // The button spans from 70 to 5 pixels left of the border's right edge and from 25 to
             // 5 pixels above its bottom, which gives a 65 by 20 button.
-            if (GUI.Button(Rect.MinMaxRect(chatTypeInRect.xMax - userEnterButtonWigth - 5, chatTypeInRect.yMax + 5, chatTypeInBorderRect.xMax - 5, chatTypeInBorderRect.yMax - 5), "发送"))
+            if (GUI.Button(Rect.MinMaxRect(chatTypeInRect.xMax - userEnterButtonWidth - 5, chatTypeInRect.yMax + 5, chatTypeInBorderRect.xMax - 5, chatTypeInBorderRect.yMax - 5), "发送"))
             {
                 SendMessage(typeInChatContentString);
                 userSay?.Invoke(typeInChatContentString);
@@ -606,17 +606,16 @@ namespace NorreTor.RalneviaComponent
         /// on its left. For a parent from 0 to 400, a left box spans 0 to 350 and a right box spans
         /// 50 to 400.
         /// </summary>
-        private Rect MakeCahtBoxRect(Rect parentRect, float yOffset, float height, bool isLeft)
+        private Rect MakeChatBoxRect(Rect parentRect, float yOffset, float height, bool isLeft)
         {
-            var leftBoxRect = Rect.MinMaxRect(isLeft ? parentRect.xMin : parentRect.xMin + CHATBOX_SIDE_MARGIN, parentRect.yMin + yOffset,
+            return Rect.MinMaxRect(isLeft ? parentRect.xMin : parentRect.xMin + CHATBOX_SIDE_MARGIN, parentRect.yMin + yOffset,
                 isLeft ? parentRect.xMax - CHATBOX_SIDE_MARGIN : parentRect.xMax, parentRect.yMin + yOffset + height);
-            return leftBoxRect;
         }
 
         /// <summary>
         /// 创建新会话
         /// </summary>
-        private void CreatNewChatSystem()
+        private void CreateNewChatSystem()
         {
             // Every new session starts with a system-role message that goes out as the first
             // context entry.
@@ -632,7 +631,7 @@ namespace NorreTor.RalneviaComponent
             // afterwards.
             if (chatSystem is null)
             {
-                CreatNewChatSystem();
+                CreateNewChatSystem();
                 return chatSystem;
             }
             else
@@ -798,7 +797,7 @@ namespace NorreTor.RalneviaComponent
         /// </summary>
         public static string GetFileName()
         {
-            return $"RalneviaAILog.chat";
+            return "RalneviaAILog.chat";
         }
     }
 
