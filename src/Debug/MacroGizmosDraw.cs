@@ -46,10 +46,7 @@ namespace NorreTor.Debug {
 		}
 		public static void DrawGizmosRectLinkLine(Rect rect, Rect rect2, bool alsoDrawRect = false)
 		{
-			Vector3[] v1 = GetVertexPoint(rect);
-			Vector3[] v2 = GetVertexPoint(rect2);
-
-			DrawGizmosRectLinkLine(v1, v2, alsoDrawRect);
+			DrawGizmosRectLinkLine(GetVertexPoint(rect), GetVertexPoint(rect2), alsoDrawRect);
 		}
 		public static void DrawGizmosRectLinkLine(Vector3[] points1, Vector3[] points2, bool alsoDrawRect = false)
 		{
@@ -88,8 +85,8 @@ namespace NorreTor.Debug {
 				// The modulo wraps the last point back to the first, so four points give edges
 				// 0-1, 1-2, 2-3 and 3-0; one point gives a zero-length line, and none draws
 				// nothing.
-				int _next = (i + 1) % points.Length;
-				Gizmos.DrawLine(points[i], points[_next]);
+				int next = (i + 1) % points.Length;
+				Gizmos.DrawLine(points[i], points[next]);
 			}
 		}
 		public static Vector3[] GetVertexPoint(Rect rect)
@@ -100,7 +97,7 @@ namespace NorreTor.Debug {
 				{
 				 rect.min,
 				 new Vector3(rect.xMin,rect.yMax),
-				 (Vector3)rect.max,
+				 rect.max,
 				 new Vector3(rect.xMax,rect.yMin),
 				};
 		}

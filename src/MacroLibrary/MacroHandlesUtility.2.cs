@@ -9,7 +9,7 @@ namespace NorreTor.MacroLibrary
     public static class MacroHandlesUtility
     {
         //绘制一个固定大小和方向的三维编辑器
-        public static Vector3 SingleAxisArrawHandle(Vector3 position, Vector3 axis, float size)
+        public static Vector3 SingleAxisArrowHandle(Vector3 position, Vector3 axis, float size)
         {
             // Scaling by GetHandleSize keeps the arrow the same on-screen size at any distance.
             float marker = HandleUtility.GetHandleSize(position)*size;

@@ -19,7 +19,7 @@ namespace NorreTor.MacroLibrary
         /// <param name="axis">手柄的朝向</param>
         /// <param name="size">手柄的大小</param>
         /// <returns>生成的新位置</returns>
-        public static Vector3 SingleAxisArrawHandle(Vector3 position, Vector3 axis, float size)
+        public static Vector3 SingleAxisArrowHandle(Vector3 position, Vector3 axis, float size)
         {
             // `GetHandleSize` returns a world size that looks constant on screen at this position,
             // and `size` scales it.
@@ -45,8 +45,8 @@ namespace NorreTor.MacroLibrary
             // Projects the point and a second point `value` units along the camera's up direction,
             // then measures their distance in GUI pixels. If the view shows 100 pixels per unit at
             // this depth, a value of 1 returns about 100.
-            Vector2 guiPosition2 = HandleUtility.WorldToGUIPoint(position + camera.transform.rotation * Vector3.up * value);
-            return Vector2.Distance(guiPosition, guiPosition2);
+            Vector2 guiUpPosition = HandleUtility.WorldToGUIPoint(position + camera.transform.rotation * Vector3.up * value);
+            return Vector2.Distance(guiPosition, guiUpPosition);
         }
 
         /// <summary>
@@ -73,22 +73,21 @@ namespace NorreTor.MacroLibrary
                 perpendicular = Vector3.Cross(direction, cam.transform.right);
             }
 
-            Vector3 unitPerpendicular = perpendicular.normalized * size;
+            Vector3 tickDirection = perpendicular.normalized * size;
 
             // `size` is applied twice. With size 0.1 and the camera 10 units away, each tick
             // reaches 0.1 × 10 × 0.1 = 0.1 units to each side, growing with distance so it stays
             // readable.
-            Vector3 scaledPerpendicular = unitPerpendicular * Vector3.Distance(cam.transform.position, a) * size;
+            Vector3 scaledPerpendicular = tickDirection * Vector3.Distance(cam.transform.position, a) * size;
             Handles.DrawLine(a, a + scaledPerpendicular, thickness);
             Handles.DrawLine(a, a - scaledPerpendicular, thickness);
 
-            scaledPerpendicular = unitPerpendicular * Vector3.Distance(cam.transform.position, b) * size;
+            scaledPerpendicular = tickDirection * Vector3.Distance(cam.transform.position, b) * size;
             Handles.DrawLine(b, b + scaledPerpendicular, thickness);
             Handles.DrawLine(b, b - scaledPerpendicular, thickness);
 
-            float distance = Vector3.Distance(a, b);
             // The world-space length, formatted with `format`, is drawn at the midpoint.
-            Handles.Label((a + b) / 2, distance.ToString(format));
+            Handles.Label((a + b) / 2, Vector3.Distance(a, b).ToString(format));
         }
         #endregion
     }

@@ -24,11 +24,11 @@ namespace NorreTor.RalneviaComponent
 
         private static int selectSplineIndex = -1; // 选中的点索引
         private static Color selectColor = new Color(1, 1, 1, 0.6f); // 选中的颜色
-        private static Color deslectColor = new Color(0.5f, 0.5f, 0.5f, 0.6f); // 未选中的颜色
+        private static Color deselectColor = new Color(0.5f, 0.5f, 0.5f, 0.6f); // 未选中的颜色
 
         private float selectAnimationTimeMax = 1.5f; // 选中动画所需的时间
         private static float pointCubeSize = 0.1f; // 点立方体的大小
-        private int selcetAnimationIndex = -1; // 当前选中的动画索引
+        private int selectAnimationIndex = -1; // 当前选中的动画索引
         private float selectAnimationTime = 0f; // 选中动画所需的时间
 
         // 组件设置
@@ -113,16 +113,16 @@ namespace NorreTor.RalneviaComponent
                 if (EnableMouseSelected && Vector2.Distance(mousePosition, originPosition2D) < pointThreshold)
                 {
                     // 如果当前的选中索引和动画索引相同，那么重置动画时间
-                    if (selectSplineIndex == selcetAnimationIndex)
+                    if (selectSplineIndex == selectAnimationIndex)
                     {
                         selectAnimationTime = 0;
-                        selcetAnimationIndex = -1;
+                        selectAnimationIndex = -1;
                     }
 
-                    if (selcetAnimationIndex != i) // 鼠标指向了新的点
+                    if (selectAnimationIndex != i) // 鼠标指向了新的点
                     {
                         selectAnimationTime = 0;
-                        selcetAnimationIndex = i;
+                        selectAnimationIndex = i;
                     }
 
 
@@ -141,13 +141,13 @@ namespace NorreTor.RalneviaComponent
                     Handles.CubeHandleCap(0, originPosition, Quaternion.identity,
                         pointThreshold + animationWeight * pointCubeSize, EventType.Repaint);
 
-                    HandlesSetHightLightColor();
+                    HandlesSetHighlightColor();
 
                     // 鼠标按住的点
                     if (selectAnimationTime >= selectAnimationTimeMax)
                     {
                         // 可以修改点
-                        HandlesSetDeslectColor();
+                        HandlesSetDeselectColor();
 
 
                         selectSplineIndex = i;
@@ -258,14 +258,14 @@ namespace NorreTor.RalneviaComponent
             }
         }
 
-        private void HandlesSetHightLightColor()
+        private void HandlesSetHighlightColor()
         {
             Handles.color = selectColor;
         }
 
-        private void HandlesSetDeslectColor()
+        private void HandlesSetDeselectColor()
         {
-            Handles.color = deslectColor;
+            Handles.color = deselectColor;
         }
 
         private void HandlesSetSelectColor(RectSplinePoint point)
@@ -275,7 +275,7 @@ namespace NorreTor.RalneviaComponent
 
         private void HandlesSetDeselectColor(RectSplinePoint point)
         {
-            Handles.color = Color.Lerp(point.Color, deslectColor, HandleColorMix);
+            Handles.color = Color.Lerp(point.Color, deselectColor, HandleColorMix);
         }
 
         /// <summary>
@@ -364,7 +364,7 @@ namespace NorreTor.RalneviaComponent
             script.ralneviaSpline[selectSplineIndex] = point;
         }
 
-        private Quaternion GetSaftyRotate(Quaternion q)
+        private Quaternion GetSafeRotation(Quaternion q)
         {
             // An all-zero quaternion does not describe a rotation, so identity is used in its
             // place.

@@ -56,9 +56,9 @@ namespace NorreTor.RalneviaComponent
         /// Index whose hover timer is currently running, or -1. Kept apart from selectSplineIndex
         /// so the timer can restart when the hovered point changes.
         /// </summary>
-        int selcetAnimationIndex = -1;
+        int selectAnimationIndex = -1;
         static Color selectColor = new Color(1, 1, 1, 0.6f);
-        static Color deslectColor = new Color(0.5f, 0.5f, 0.5f, 0.6f);
+        static Color deselectColor = new Color(0.5f, 0.5f, 0.5f, 0.6f);
         static float pointCubeSize = 0.1f;
 
         /// <summary>
@@ -152,41 +152,41 @@ namespace NorreTor.RalneviaComponent
                 {
                     // Hovering the point that is already selected keeps resetting its timer, so
                     // the cube stays small and selection does not re-trigger.
-                    if (selectSplineIndex == selcetAnimationIndex)
+                    if (selectSplineIndex == selectAnimationIndex)
                     {
                         selectAnimationTime = 0;
-                        selcetAnimationIndex = -1;
+                        selectAnimationIndex = -1;
                     }
 
                     // Moving onto a different point restarts the timer. Returning to the same
                     // point resumes from the remaining time.
-                    if (selcetAnimationIndex != i)
+                    if (selectAnimationIndex != i)
                     {
                         selectAnimationTime = 0;
-                        selcetAnimationIndex = i;
+                        selectAnimationIndex = i;
                     }
 
                     selectAnimationTime += 0.04f;
                     // Fraction of the hold completed, used as the cube's alpha and growth. At 0.75
                     // of 1.5 the fraction is 0.5, and with pointCubeSize 0.1 the cube is
                     // cameraSize + 0.05.
-                    var times = selectAnimationTime / selectAnimationTimeMax;
+                    var holdProgress = selectAnimationTime / selectAnimationTimeMax;
                     var newColor = Handles.color;
-                    newColor.a = times;
+                    newColor.a = holdProgress;
                     Handles.color = newColor;
                     Handles.CubeHandleCap(
                         0,
                         pointPos,
                         Quaternion.identity,
-                        cameraSize + times * pointCubeSize,
+                        cameraSize + holdProgress * pointCubeSize,
                         EventType.Repaint);
                     // Sets the colour for the sphere drawn below, so the hovered point stands out.
-                    HandlesSetHightLightColor();
+                    HandlesSetHighlightColor();
                     // Once the hold completes, the point becomes the selection and its sphere is
                     // drawn in the deselect grey for this call.
                     if (selectAnimationTime >= selectAnimationTimeMax)
                     {
-                        HandlesSetDeslectColor();
+                        HandlesSetDeselectColor();
                         selectSplineIndex = i;
                     }
                 }
@@ -320,14 +320,14 @@ namespace NorreTor.RalneviaComponent
             HandlesSetDeselectColor(point);
         }
 
-        void HandlesSetHightLightColor()
+        void HandlesSetHighlightColor()
         {
             Handles.color = selectColor;
         }
         
-        void HandlesSetDeslectColor()
+        void HandlesSetDeselectColor()
         {
-            Handles.color = deslectColor;
+            Handles.color = deselectColor;
         }
 
         /// <summary>
@@ -341,7 +341,7 @@ namespace NorreTor.RalneviaComponent
 
         void HandlesSetDeselectColor(RectSplinePoint point)
         {
-            Handles.color = Color.Lerp(point.Color, deslectColor, HandleColorMix);
+            Handles.color = Color.Lerp(point.Color, deselectColor, HandleColorMix);
         }
 
         void DrawSelectSplinePointSceneGUI(float handleLineThickness = 4, float hideHandleDistance = 0.5f)
@@ -431,7 +431,7 @@ namespace NorreTor.RalneviaComponent
         /// Returns identity for an all-zero quaternion, such as a default-initialised one, and any
         /// other value unchanged.
         /// </summary>
-        Quaternion GetSaftyRotate(Quaternion q)
+        Quaternion GetSafeRotation(Quaternion q)
         {
             if (q.w == 0 && q.x == 0 && q.y == 0 && q.z == 0)
             {

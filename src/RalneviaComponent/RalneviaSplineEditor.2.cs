@@ -31,7 +31,7 @@ namespace NorreTor.RalneviaComponent
         static bool EnableMouseSelected = true;
 
         Color selectColor = new Color(1, 1, 1, .6f);
-        Color deslectColor = new Color(.5f, .5f, .5f, .6f);
+        Color deselectColor = new Color(.5f, .5f, .5f, .6f);
 
         static bool enableFoldout;
 
@@ -96,12 +96,12 @@ namespace NorreTor.RalneviaComponent
                         // selection, from also acting on it.
                         if (MacroKey.GetMouseDown(0))
                         {
-                            HandlesSetDeslectColor();
+                            HandlesSetDeselectColor();
                             selectSplineIndex = i;
                             Event.current.Use();
                         }
                         else
-                            HandlesSetHightLightColor();
+                            HandlesSetHighlightColor();
                     }
                     else
                     {
@@ -158,13 +158,13 @@ namespace NorreTor.RalneviaComponent
                 HandlesSetDeselectColor(point);
         }
 
-        private void HandlesSetHightLightColor()
+        private void HandlesSetHighlightColor()
         {
             Handles.color = selectColor;
         }
-        private void HandlesSetDeslectColor()
+        private void HandlesSetDeselectColor()
         {
-            Handles.color = deslectColor;
+            Handles.color = deselectColor;
         }
 
         private void HandlesSetSelectColor(SplinePoint point)
@@ -175,7 +175,7 @@ namespace NorreTor.RalneviaComponent
         }
         private void HandlesSetDeselectColor(SplinePoint point)
         {
-            Handles.color = Color.Lerp(point.Color, deslectColor, HandleColorMix);
+            Handles.color = Color.Lerp(point.Color, deselectColor, HandleColorMix);
         }
 
         private void DrawSelectSplinePointSceneGUI(float handleLineThickness = 4, float hideHandleDistance = .5f)
@@ -265,8 +265,8 @@ namespace NorreTor.RalneviaComponent
         private Quaternion GetAutoRotate(SplinePoint point)
         {
             if (SplineWorldSpace)
-                return GetSaftyRotate(point.Rotation);
-            return script.transform.rotation * GetSaftyRotate(point.Rotation);
+                return GetSafeRotation(point.Rotation);
+            return script.transform.rotation * GetSafeRotation(point.Rotation);
         }
         private Vector3 SetAutoPoint(Vector3 point)
         {
@@ -274,17 +274,17 @@ namespace NorreTor.RalneviaComponent
                 return point;
             return MacroTransferAxes.TransformVectorWorldToLocal(script.transform, point);
         }
-        private Quaternion SetAutoRotate(Quaternion point)
+        private Quaternion SetAutoRotate(Quaternion rotation)
         {
             if (SplineWorldSpace)
-                return GetSaftyRotate(point);
-            return Quaternion.Inverse(script.transform.rotation) * GetSaftyRotate(point);
+                return GetSafeRotation(rotation);
+            return Quaternion.Inverse(script.transform.rotation) * GetSafeRotation(rotation);
         }
         /// <summary>
         /// An all-zero quaternion is not a valid rotation. It is treated as identity so handles and
         /// the inverse below stay defined.
         /// </summary>
-        private static Quaternion GetSaftyRotate(Quaternion q)
+        private static Quaternion GetSafeRotation(Quaternion q)
         {
             if (q.w == 0 && q.x == 0 && q.y == 0 && q.z == 0)
                 return Quaternion.identity;

@@ -60,7 +60,7 @@ namespace NorreTor.RalneviaComponent
         /// </summary>
         private int selectSplineIndex = -1;
         private Color selectColor = new Color(1, 1, 1, 0.6f);
-        private Color deslectColor = new Color(0.5f, 0.5f, 0.5f, 0.6f);
+        private Color deselectColor = new Color(0.5f, 0.5f, 0.5f, 0.6f);
 
         /// <summary>
         /// Stored on the component, and the same size also sets the click-picking radius in
@@ -134,7 +134,7 @@ namespace NorreTor.RalneviaComponent
             {
                 var point = script.ralneviaSpline[i];
                 Vector3 AutoPoint = GetAutoPoint(point.Point);
-                var mousePos = HandleUtility.WorldToGUIPoint(AutoPoint);
+                var pointGuiPos = HandleUtility.WorldToGUIPoint(AutoPoint);
 
                 // Points whose colour was never set (Color.clear) get a random hue when
                 // AutoFixColor is on.
@@ -146,19 +146,19 @@ namespace NorreTor.RalneviaComponent
                 // The pick radius is compared with the GUI-space distance between the mouse and
                 // the point; it comes from the point's position and the sphere size.
                 float worldToScreen = MacroHandlesUtility.PlottingScale(AutoPoint, pointSphereSize);
-                if (EnableMouseSelected && Vector2.Distance(mousePosition, mousePos) < worldToScreen)
+                if (EnableMouseSelected && Vector2.Distance(mousePosition, pointGuiPos) < worldToScreen)
                 {
                     // A click picks this point and uses the event so no other control reacts to
                     // it; hovering without a click only highlights.
                     if (MacroKey.GetMouseDown(0))
                     {
-                        HandlesSetDeslectColor();
+                        HandlesSetDeselectColor();
                         selectSplineIndex = i;
                         Event.current.Use();
                     }
                     else
                     {
-                        HandlesSetHightLightColor();
+                        HandlesSetHighlightColor();
                     }
                 }
                 else
@@ -271,8 +271,7 @@ namespace NorreTor.RalneviaComponent
                 {
                     // Statistics come from OctreeDebugger for this tree; without a tree, a warning
                     // asks for BakePoint.
-                    string statsInfo = OctreeDebugger.GetDebugStats(script.BakeTree);
-                    EditorGUILayout.HelpBox(statsInfo, MessageType.Info);
+                    EditorGUILayout.HelpBox(OctreeDebugger.GetDebugStats(script.BakeTree), MessageType.Info);
                 }
                 else
                 {
@@ -305,7 +304,7 @@ namespace NorreTor.RalneviaComponent
         /// <summary>
         /// 手柄设置为高亮颜色
         /// </summary>
-        private void HandlesSetHightLightColor()
+        private void HandlesSetHighlightColor()
         {
             // Flat highlight with no point tint, used while hovering.
             Handles.color = selectColor;
@@ -314,10 +313,10 @@ namespace NorreTor.RalneviaComponent
         /// <summary>
         /// 手柄设置为未选中颜色
         /// </summary>
-        private void HandlesSetDeslectColor()
+        private void HandlesSetDeselectColor()
         {
             // Flat grey with no point tint, set on the frame of the click.
-            Handles.color = deslectColor;
+            Handles.color = deselectColor;
         }
 
         /// <summary>
@@ -333,7 +332,7 @@ namespace NorreTor.RalneviaComponent
         /// </summary>
         private void HandlesSetDeselectColor(RalneviaSpline.SplinePoint point)
         {
-            Handles.color = Color.Lerp(point.Color, deslectColor, HandleColorMix);
+            Handles.color = Color.Lerp(point.Color, deselectColor, HandleColorMix);
         }
 
 
@@ -371,32 +370,32 @@ namespace NorreTor.RalneviaComponent
                 // Rotates the stored local handle offset by the change the rotation handle made
                 // this frame, adds it to the stored point, then shifts it by how far the position
                 // handle moved, so control handles follow the point.
-                Vector3 lastHandle = newOriginRotation * (Quaternion.Inverse(originRotation) * handleDir) + selectPoint.Point;
-                lastHandle += newOriginPosition - originPosition;
+                Vector3 followedHandle = newOriginRotation * (Quaternion.Inverse(originRotation) * handleDir) + selectPoint.Point;
+                followedHandle += newOriginPosition - originPosition;
 
                 // 距离判断，手柄与选定点的距离
                 if (Vector3.Distance(handlePos, originPosition) < hidePointThreshold)
                 {
                     // A hidden handle returns its followed position without drawing, so it still
                     // moves with the point; like a drawn one, it is returned in world space.
-                    return GetAutoPoint(lastHandle);
+                    return GetAutoPoint(followedHandle);
                 }
                 // The drawn handle is oriented by the point's rotation unless
                 // HandleUseWorldRotation is set.
-                return Handles.PositionHandle(GetAutoPoint(lastHandle), HandleUseWorldRotation ? Quaternion.identity : originRotation);
+                return Handles.PositionHandle(GetAutoPoint(followedHandle), HandleUseWorldRotation ? Quaternion.identity : originRotation);
             }
 
             Vector3 StartHandle = GetAutoPoint(selectPoint.StartHandle);
-            Vector3 lastStartHandle = DrawHandleAtPointWithLOD(StartHandle, selectPoint.StartHandleLocal);
+            Vector3 newStartHandle = DrawHandleAtPointWithLOD(StartHandle, selectPoint.StartHandleLocal);
             Vector3 EndHandle = GetAutoPoint(selectPoint.EndHandle);
-            Vector3 lastEndHandle = DrawHandleAtPointWithLOD(EndHandle, selectPoint.EndHandleLocal);
+            Vector3 newEndHandle = DrawHandleAtPointWithLOD(EndHandle, selectPoint.EndHandleLocal);
 
 
             // 设置并绘制手柄及辅助线
             HandlesSetSelectColor(selectPoint);
             // Size markings run from the point to each control handle, labelled with two decimals.
-            MacroHandlesUtility.DrawSizeMarking(originPosition, lastStartHandle, "F2", handleLineThickness);
-            MacroHandlesUtility.DrawSizeMarking(originPosition, lastEndHandle, "F2", handleLineThickness);
+            MacroHandlesUtility.DrawSizeMarking(originPosition, newStartHandle, "F2", handleLineThickness);
+            MacroHandlesUtility.DrawSizeMarking(originPosition, newEndHandle, "F2", handleLineThickness);
 
             // 记录更改
             RalneviaSpline.SplinePoint setPoint = script.ralneviaSpline[selectSplineIndex];
@@ -405,8 +404,8 @@ namespace NorreTor.RalneviaComponent
             // ralneviaSpline.
             setPoint.Point = SetAutoPoint(newOriginPosition);
             setPoint.Rotation = SetAutoRotate(newOriginRotation);
-            setPoint.StartHandle = SetAutoPoint(lastStartHandle);
-            setPoint.EndHandle = SetAutoPoint(lastEndHandle);
+            setPoint.StartHandle = SetAutoPoint(newStartHandle);
+            setPoint.EndHandle = SetAutoPoint(newEndHandle);
             // Unity keeps an undo step only when the point changed.
             Undo.RecordObject(script, "Move Spline Point");
             script.ralneviaSpline[selectSplineIndex] = setPoint;
@@ -440,13 +439,13 @@ namespace NorreTor.RalneviaComponent
         {
             if (SplineWorldSpace)
             {
-                return GetSaftyRotate(point.Rotation);
+                return GetSafeRotation(point.Rotation);
             }
             else
             {
                 // Applying the object rotation after the point's own rotation gives the point's
                 // world rotation.
-                return script.transform.rotation * GetSaftyRotate(point.Rotation);
+                return script.transform.rotation * GetSafeRotation(point.Rotation);
             }
         }
 
@@ -472,19 +471,19 @@ namespace NorreTor.RalneviaComponent
         /// <summary>
         /// 设置自动旋转坐标。
         /// </summary>
-        /// <param name="point">样条参数旋转值</param>
+        /// <param name="rotation">样条参数旋转值</param>
         /// <returns>转换后的旋转，将根据世界坐标或局部坐标反推样条旋转</returns>
-        private Quaternion SetAutoRotate(Quaternion point)
+        private Quaternion SetAutoRotate(Quaternion rotation)
         {
             if (SplineWorldSpace)
             {
-                return GetSaftyRotate(point);
+                return GetSafeRotation(rotation);
             }
             else
             {
                 // Inverse of GetAutoRotate: removing the object rotation on the left restores the
                 // local rotation.
-                return Quaternion.Inverse(script.transform.rotation) * GetSaftyRotate(point);
+                return Quaternion.Inverse(script.transform.rotation) * GetSafeRotation(rotation);
             }
         }
 
@@ -493,11 +492,11 @@ namespace NorreTor.RalneviaComponent
         /// </summary>
         /// <param name="q">要检查的旋转值</param>
         /// <returns>如果是无效旋转值（四元数元素全为 0），返回单位旋转（`Quaternion.identity`）；否则返回原始旋转值</returns>
-        private Quaternion GetSaftyRotate(Quaternion q)
+        private Quaternion GetSafeRotation(Quaternion q)
         {
             // An all-zero quaternion, which is the default Quaternion value, cannot represent a
             // rotation, so identity is used instead.
-            if (q.w == 0.000000f && q.x == 0.000000f && q.y == 0.000000f && q.z == 0.000000f)
+            if (q.w == 0f && q.x == 0f && q.y == 0f && q.z == 0f)
             {
                 return Quaternion.identity;
             }

@@ -470,7 +470,7 @@ namespace NorreTor.Type.SpatialAlgorithm
 
             if (settings.showStats)
             {
-                var stats1 = $"Nodes:{stats.totalNodes} Leaf:{stats.leafNodes} Depth:{stats.maxDepth} Obj:{stats.totalObjects}";
+                var statsLabel = $"Nodes:{stats.totalNodes} Leaf:{stats.leafNodes} Depth:{stats.maxDepth} Obj:{stats.totalObjects}";
             }
         }
 
@@ -533,7 +533,7 @@ namespace NorreTor.Type.SpatialAlgorithm
                     // Entry 0 is the root because of the pre-order walk, so the position lies 10
                     // units above the root's centre.
                     var labelPosition = stats.nodeInfos[0].center + Vector3.up * 10f;
-                    var stats1 = $"Nodes:{stats.totalNodes} Leaf:{stats.leafNodes} Depth:{stats.maxDepth} Obj:{stats.totalObjects}";
+                    var statsLabel = $"Nodes:{stats.totalNodes} Leaf:{stats.leafNodes} Depth:{stats.maxDepth} Obj:{stats.totalObjects}";
                 }
             }
         }
