@@ -36,7 +36,7 @@ namespace NorreTor.Type.Base
                 float currentX = position.x + labelWidth + (boolWidth + 2) * i;
 
                 // 绘制布尔值的前缀标签
-                EditorGUI.PrefixLabel(new Rect(currentX, position.y, boolWidth, position.height), GUIUtility.GetControlID(FocusType.Passive), labels[i], color[i]);
+                EditorGUI.PrefixLabel(new Rect(currentX, position.y, boolWidth, position.height), GUIUtility.GetControlID(FocusType.Passive), labels[i], axisStyles[i]);
 
                 // 绘制布尔值的复选框字段
                 Rect boolRect = new Rect(currentX + 12, position.y, boolWidth, position.height);
@@ -61,6 +61,6 @@ namespace NorreTor.Type.Base
         /// <summary>
         /// Axis letters use the shared axis colors, one style per label index.
         /// </summary>
-        private readonly GUIStyle[] color = { MacroGUIEditor.XAxisStyle, MacroGUIEditor.YAxisStyle };
+        private readonly GUIStyle[] axisStyles = { MacroGUIEditor.XAxisStyle, MacroGUIEditor.YAxisStyle };
     }
 }

@@ -1,11 +1,10 @@
 /*
  * Property drawers that show packed boolean flags as rows of toggles. Bool1, Bool2 and Bool3 keep
  * their flags in one int field, "axis". Each toggle reads flag i of it through GetEnumIndex, and
- * the drawer packs the toggles back by building a new value of the type and casting it to int.
+ * the drawer packs the toggles back by building a new value of the type and converting it to int.
  * Booln spreads its flags over an int array, "boolean", with a count, "length".
  * GetBoolIndexAt32BitArray maps flag i to an array element plus an index inside it, and
- * SetEnumIndex writes that flag back. Every drawer writes its ints back on each OnGUI call,
- * changed or not.
+ * SetEnumIndex writes that flag back. Every drawer writes an int back only when it changed.
  */
 using UnityEngine;
 using UnityEditor;
@@ -38,8 +37,8 @@ namespace NorreTor.Type.Base
 			Rect fieldRect_x = new(position.x + defaultLabelWidth, position.y, width, position.height);
 
 			// Flag 0 is read, shown as one toggle and repacked into the int through the Bool1
-			// constructor and cast.
-			int packed = (int)new Bool1(EditorGUI.Toggle(fieldRect_x, _axis.intValue.GetEnumIndex(0)));
+			// constructor and its conversion to int.
+			int packed = new Bool1(EditorGUI.Toggle(fieldRect_x, _axis.intValue.GetEnumIndex(0)));
 			// Written only when changed, so several selected objects keep their own values.
 			if (packed != _axis.intValue)
 			{
@@ -55,7 +54,7 @@ namespace NorreTor.Type.Base
 	{
 		/// <summary>
 		/// Letters, styles and flags share the index i, so both arrays need as many entries as the
-		/// enums array.
+		/// bools array.
 		/// </summary>
 		readonly GUIContent[] labels = new GUIContent[]
 		{
@@ -65,7 +64,7 @@ namespace NorreTor.Type.Base
 		/// <summary>
 		/// The axis styles are read from MacroGUIEditor's statics when the drawer is constructed.
 		/// </summary>
-		readonly GUIStyle[] color = new GUIStyle[]
+		readonly GUIStyle[] axisStyles = new GUIStyle[]
 		{
 			MacroGUIEditor.XAxisStyle,
             MacroGUIEditor.YAxisStyle
@@ -84,21 +83,21 @@ namespace NorreTor.Type.Base
 				defaultLabelWidth, position.height), label);
 
 			// All toggles are gathered first and packed in one step after the loop.
-			bool[] enums = new bool[2];
+			bool[] bools = new bool[2];
 
-			for (int i = 0; i < enums.Length; i++)
+			for (int i = 0; i < bools.Length; i++)
 			{
 				// Each column starts 32 pixels (30 wide plus a 2 gap) right of the last, so i = 1
 				// begins at labelWidth + 32; its letter sits there and its toggle 12 pixels
 				// further right.
-				float _width = position.x + defaultLabelWidth + i * (width + 2);
+				float currentX = position.x + defaultLabelWidth + i * (width + 2);
                 // A passive control ID keeps the axis letter out of keyboard focus.
-                EditorGUI.PrefixLabel(new Rect(_width, position.y, width, position.height), GUIUtility.GetControlID(FocusType.Passive), labels[i], color[i]);
-				Rect fieldRect_x = new(_width + 12, position.y, width, position.height);
-				enums[i] = EditorGUI.Toggle(fieldRect_x, _axis.intValue.GetEnumIndex(i));
+                EditorGUI.PrefixLabel(new Rect(currentX, position.y, width, position.height), GUIUtility.GetControlID(FocusType.Passive), labels[i], axisStyles[i]);
+				Rect boolRect = new(currentX + 12, position.y, width, position.height);
+				bools[i] = EditorGUI.Toggle(boolRect, _axis.intValue.GetEnumIndex(i));
 			}
 
-			int packed = (int)new Bool2(enums[0],enums[1]);
+			int packed = new Bool2(bools[0],bools[1]);
 			// Written only when changed, so several selected objects keep their own values.
 			if (packed != _axis.intValue)
 			{
@@ -117,7 +116,7 @@ namespace NorreTor.Type.Base
     		 new GUIContent("Y"),
     		 new GUIContent("Z"),
 		};
-        readonly GUIStyle[] color = new GUIStyle[]
+        readonly GUIStyle[] axisStyles = new GUIStyle[]
         {
             MacroGUIEditor.XAxisStyle,
             MacroGUIEditor.YAxisStyle,
@@ -136,20 +135,20 @@ namespace NorreTor.Type.Base
 			EditorGUI.LabelField(new Rect(position.x, position.y,
 				defaultLabelWidth, position.height), label);
 
-			bool[] enums = new bool[3];
+			bool[] bools = new bool[3];
 
             // Same layout as the two-axis drawer, with a third column for Z at labelWidth + 64.
-            for (int i = 0;i < enums.Length;i++)
+            for (int i = 0;i < bools.Length;i++)
             {
-                float _width = position.x + defaultLabelWidth + i * (width + 2);
-                EditorGUI.PrefixLabel(new Rect(_width, position.y, width, position.height),GUIUtility.GetControlID(FocusType.Passive),labels[i],color[i]);
+                float currentX = position.x + defaultLabelWidth + i * (width + 2);
+                EditorGUI.PrefixLabel(new Rect(currentX, position.y, width, position.height),GUIUtility.GetControlID(FocusType.Passive),labels[i],axisStyles[i]);
 
-				Rect fieldRect_x = new(_width + 12, position.y, width, position.height);
+				Rect boolRect = new(currentX + 12, position.y, width, position.height);
 
-				enums[i] = EditorGUI.Toggle(fieldRect_x, _axis.intValue.GetEnumIndex(i));
+				bools[i] = EditorGUI.Toggle(boolRect, _axis.intValue.GetEnumIndex(i));
 			}
 
-			int packed = (int)new Bool3(enums[0],enums[1],enums[2]);
+			int packed = new Bool3(bools[0],bools[1],bools[2]);
 			// Written only when changed, so several selected objects keep their own values.
 			if (packed != _axis.intValue)
 			{
@@ -183,22 +182,22 @@ namespace NorreTor.Type.Base
             for (int i = 0; i < _length.intValue; i++)
             {
 
-                float _width = position.x + defaultLabelWidth + i * width;
-                Rect fieldRect_x = new(_width, position.y, width, position.height);
-                // value is the array element that holds flag i, and index is the flag's place
-                // inside that element.
-                int value = Booln.GetBoolIndexAt32BitArray(i, out int index);
+                float currentX = position.x + defaultLabelWidth + i * width;
+                Rect boolRect = new(currentX, position.y, width, position.height);
+                // elementIndex is the array element that holds flag i, and bitIndex is the flag's
+                // place inside that element.
+                int elementIndex = Booln.GetBoolIndexAt32BitArray(i, out int bitIndex);
 
-                int arrayEnumValue = _booleans.GetArrayElementAtIndex(value).intValue;
+                int arrayEnumValue = _booleans.GetArrayElementAtIndex(elementIndex).intValue;
 
-                // SetEnumIndex changes only the flag at index, and the whole int is written back,
+                // SetEnumIndex changes only the flag at bitIndex, and the whole int is written back,
                 // so other flags in the same element stay as they were.
-                bool enumValue = EditorGUI.Toggle(fieldRect_x, _booleans.GetArrayElementAtIndex(value).intValue.GetEnumIndex(index));
-                MacroMath.SetEnumIndex(ref arrayEnumValue, index, enumValue);
+                bool enumValue = EditorGUI.Toggle(boolRect, _booleans.GetArrayElementAtIndex(elementIndex).intValue.GetEnumIndex(bitIndex));
+                MacroMath.SetEnumIndex(ref arrayEnumValue, bitIndex, enumValue);
                 // Written only when changed, so several selected objects keep their own values.
-                if (arrayEnumValue != _booleans.GetArrayElementAtIndex(value).intValue)
+                if (arrayEnumValue != _booleans.GetArrayElementAtIndex(elementIndex).intValue)
                 {
-                    _booleans.GetArrayElementAtIndex(value).intValue = arrayEnumValue;
+                    _booleans.GetArrayElementAtIndex(elementIndex).intValue = arrayEnumValue;
                 }
             }
 
