@@ -79,7 +79,7 @@ namespace NorreTor
             }
 
             playModeState = state;
-            RalneviaLogger.BegineRalneviaDebug();
+            RalneviaLogger.BeginRalneviaDebug();
             UnityEngine.Debug.Log($">>>>>>> {Enum.GetName(typeof(PlayModeStateChange), state)} <<<<<<<");
             RalneviaLogger.EndRalneviaDebug();
         }

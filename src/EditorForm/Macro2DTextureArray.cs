@@ -24,23 +24,23 @@ namespace NorreTor.EditorForm
             var texture2DArray = new Texture2DArray(width, height, count, format, mipChain);
 
             // One buffer serves every slice and is fully refilled before each SetPixels.
-            var tmp = new Color[width * height];
+            var pixels = new Color[width * height];
 
             for (var t = 0; t < count; t++)
             {
                 var color = new Color(Random.value, Random.value, Random.value, 1.0f);
-                for (var i = 0; i < tmp.Length; i++)
+                for (var i = 0; i < pixels.Length; i++)
                 {
-                    tmp[i] = color;
+                    pixels[i] = color;
                 }
 
-                texture2DArray.SetPixels(tmp, t);
+                texture2DArray.SetPixels(pixels, t);
             }
 
             // Apply uploads the pixel changes to the GPU.
             texture2DArray.Apply();
 
-            CreatAsset(texture2DArray, "Assets/Example2DTextureArray.asset");
+            CreateAsset(texture2DArray, "Assets/Example2DTextureArray.asset");
         }
 
         [MenuItem("Tools/2DTextureHelp/MergeSelect2DTextureToArray")]
@@ -73,7 +73,7 @@ namespace NorreTor.EditorForm
             }
 
             texture2DArray.Apply();
-            CreatAsset(texture2DArray, "Assets/Example2DTextureArray.asset");
+            CreateAsset(texture2DArray, "Assets/Example2DTextureArray.asset");
         }
         
         /// <summary>
@@ -228,7 +228,7 @@ namespace NorreTor.EditorForm
             }
         }
         #endregion
-        private static void CreatAsset(UnityEngine.Object obj, string path = "Assets/Example2DTextureArray.asset")
+        private static void CreateAsset(UnityEngine.Object obj, string path = "Assets/Example2DTextureArray.asset")
         {
             AssetDatabase.CreateAsset(obj, path);
         }

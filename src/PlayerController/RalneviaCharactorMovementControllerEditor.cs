@@ -29,7 +29,7 @@ namespace NorreTor.PlayerController
 		string[] MovementTypeNames => MovementTypes.Select(t => t.Name).ToArray();
 		List<System.Type> MovementTypes;
 		int _selectMovementIndex;
-		SerializedObject seializedSelf;
+		SerializedObject serializedSelf;
 		SerializedProperty movementProperty;
 		private void OnEnable()
 		{
@@ -60,7 +60,7 @@ namespace NorreTor.PlayerController
 			{
 				_selectMovementIndex = 0;
 			}
-			seializedSelf = new SerializedObject(self);
+			serializedSelf = new SerializedObject(self);
 		}
 		private void OnDisable()
 		{

@@ -32,7 +32,7 @@ namespace NorreTor.Type.Gradient
             // drawn in the same rect.
             if (colorGradient.arraySize > 0)
             {
-                test(position, colorGradient.GetArrayElementAtIndex(0).FindPropertyRelative("color"), label);
+                DrawColorFieldWithRedButton(position, colorGradient.GetArrayElementAtIndex(0).FindPropertyRelative("color"), label);
             }
 
 
@@ -105,7 +105,7 @@ namespace NorreTor.Type.Gradient
         /// <summary>
         /// Color field with a small button at its right edge; the button sets the color to red.
         /// </summary>
-        private void test(Rect position, SerializedProperty property, GUIContent label)
+        private void DrawColorFieldWithRedButton(Rect position, SerializedProperty property, GUIContent label)
         {
             EditorGUI.BeginProperty(position, label, property);
             

@@ -1,9 +1,10 @@
 /*
  * Draws an inspector row for a property that holds a "colorGradient" array of x/colour pairs.
  * Non-Generic properties get Unity's default field instead. Otherwise OnGUI draws a colour field
- * for the first pair's colour with a small button through test, then the label. It then copies
- * the array into the cached colors field and passes it to DrawSliderColor. The cache and the
- * slider texture live on the drawer instance and are reused between OnGUI calls.
+ * for the first pair's colour with a small button through DrawColorFieldWithRedButton, then the
+ * label. It then copies the array into the cached colors field and passes it to DrawSliderColor.
+ * The cache and the slider texture live on the drawer instance and are reused between OnGUI
+ * calls.
  */
 using UnityEngine;
 using UnityEditor;
@@ -31,7 +32,7 @@ namespace NorreTor.Type.Gradient
 
             if (colorGradient.arraySize > 0)
             {
-                test(position, colorGradient.GetArrayElementAtIndex(0).FindPropertyRelative("color"), label);
+                DrawColorFieldWithRedButton(position, colorGradient.GetArrayElementAtIndex(0).FindPropertyRelative("color"), label);
             }
 
             EditorGUI.BeginProperty(position, label, property);
@@ -93,7 +94,7 @@ namespace NorreTor.Type.Gradient
         /// written only when the field or button changed it, so untouched frames leave the value as
         /// is.
         /// </summary>
-        void test(Rect position, SerializedProperty property, GUIContent label)
+        void DrawColorFieldWithRedButton(Rect position, SerializedProperty property, GUIContent label)
         {
             EditorGUI.BeginProperty(position, label, property);
             position = EditorGUI.PrefixLabel(position, label);
@@ -105,11 +106,11 @@ namespace NorreTor.Type.Gradient
             bool modified = false;
             using (var check = new EditorGUI.ChangeCheckScope())
             {
-                Color newColorVlaue = EditorGUI.ColorField(valueRect, tempColor);
+                Color newColorValue = EditorGUI.ColorField(valueRect, tempColor);
                 if (check.changed)
                 {
                     modified = true;
-                    tempColor = newColorVlaue;
+                    tempColor = newColorValue;
                 }
             }
             if (GUI.Button(buttonRect, new GUIContent("", "Select Color")))

@@ -37,7 +37,7 @@ namespace RalneviaLibrary.Runtime.Hierarchy
         public static string ThisPackage => Path.Combine(Packages, packageName);
         public static string ThisResources => Path.Combine(Packages, packageName, "Resources");
         public static string ThisMaterial => Path.Combine(ThisResources, "Render");
-        public static string ThisTesture => Path.Combine(ThisResources, "Texture");
+        public static string ThisTexture => Path.Combine(ThisResources, "Texture");
 
 
         public static bool GetFileIdentify<T>(out string[] outString)
@@ -165,12 +165,12 @@ namespace RalneviaLibrary.Runtime.Hierarchy
         }
 
 
-        private static UnityEngine.Object[] LoadUntiyObject<T>(string path)
+        private static UnityEngine.Object[] LoadUnityObject<T>(string path)
         {
             return AssetDatabase.LoadAllAssetRepresentationsAtPath(path);
         }
 
-        private static UCLog LoadUntiyObject<T>(string assetPath, out UnityEngine.Object obj)
+        private static UCLog LoadUnityObject<T>(string assetPath, out UnityEngine.Object obj)
         {
             obj = AssetDatabase.LoadAssetAtPath(assetPath, typeof(T));
 

@@ -52,7 +52,7 @@ namespace RalneviaLibrary.Runtime.Hierarchy
         /// <summary>
         /// 当前包的纹理目录
         /// </summary>
-        public static string ThisTesture => Path.Combine(ThisResources, "Texture");
+        public static string ThisTexture => Path.Combine(ThisResources, "Texture");
 
         /// <summary>
         /// 文件类型匹配表
@@ -128,7 +128,7 @@ namespace RalneviaLibrary.Runtime.Hierarchy
                 {
                     continue;
                 }
-                var log = LoadUntiyObject<T>(Path.Combine(path, fileInfo.Name), out var obj);
+                var log = LoadUnityObject<T>(Path.Combine(path, fileInfo.Name), out var obj);
                 yield return (log, obj as T);
             }
         }
@@ -171,13 +171,13 @@ namespace RalneviaLibrary.Runtime.Hierarchy
             // Suffixes come from FileTypeIdentify for exactly T, so T = Material tries only
             // ".mat".
             GetFileIdentify<T>(out var includedSuffixes);
-            var testPath = Path.Combine(relativePath, name);
+            var searchPath = Path.Combine(relativePath, name);
 
             // Suffixes are tried in table order and the first asset found wins: for Texture with
             // both Point.png and Point.jpg present, the .png is returned.
             foreach (var includedSuffix in includedSuffixes ?? new string[0])
             {
-                obj = AssetDatabase.LoadAssetAtPath(testPath + includedSuffix, typeof(T));
+                obj = AssetDatabase.LoadAssetAtPath(searchPath + includedSuffix, typeof(T));
                 if (obj != null) return UCLog.Log("文件读取成功");
             }
             // Reached when no suffix yields an asset of type T; obj is null because the last load
@@ -247,7 +247,7 @@ namespace RalneviaLibrary.Runtime.Hierarchy
         /// <param name="path"></param>
         /// <typeparam name="T"></typeparam>
         /// <returns></returns>
-        private static UnityEngine.Object[] LoadUntiyObject<T>(string path)
+        private static UnityEngine.Object[] LoadUnityObject<T>(string path)
         {
             // Returns every representation Unity lists at the path; T does not filter the result.
             return AssetDatabase.LoadAllAssetRepresentationsAtPath(path);
@@ -260,7 +260,7 @@ namespace RalneviaLibrary.Runtime.Hierarchy
         /// <param name="obj"></param>
         /// <typeparam name="T"></typeparam>
         /// <returns></returns>
-        private static UCLog LoadUntiyObject<T>(string assetPath, out UnityEngine.Object obj)
+        private static UCLog LoadUnityObject<T>(string assetPath, out UnityEngine.Object obj)
         {
             // obj is set only if the main asset at the path is a T; otherwise it is null and the
             // failure log is returned.

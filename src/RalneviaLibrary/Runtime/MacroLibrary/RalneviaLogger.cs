@@ -6,7 +6,7 @@ namespace RalneviaLibrary.Runtime.MacroLibrary
 
         public static void CCError(string msg) => UnityEngine.Debug.LogError(msg);
 
-        public static void BegineRalneviaDebug() => UnityEngine.Debug.Log("[Ralnevia] begin");
+        public static void BeginRalneviaDebug() => UnityEngine.Debug.Log("[Ralnevia] begin");
 
         public static void EndRalneviaDebug() => UnityEngine.Debug.Log("[Ralnevia] end");
     }
