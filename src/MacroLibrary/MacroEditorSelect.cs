@@ -37,14 +37,12 @@ namespace NorreTor.MacroLibrary
         public static IEnumerable<string> GetSelectedRelativePaths()
         {
             // 获取选中资源的 GUID
-            string[] guids = Selection.assetGUIDs;
-            foreach (string guid in guids)
+            foreach (string guid in Selection.assetGUIDs)
             {
                 // 根据 GUID 获取资源路径
-                string relativePath = AssetDatabase.GUIDToAssetPath(guid);
                 // Paths are relative to the project root. A GUID that maps to no asset gives an
                 // empty string.
-                yield return relativePath;
+                yield return AssetDatabase.GUIDToAssetPath(guid);
             }
         }
 

@@ -156,7 +156,7 @@ namespace NorreTor.MacroLibrary
             return (int)(EditorGUIUtility.currentViewWidth - LayoutLineBreaksLength) / charSize;
         }
 
-        public static void AutoWrapTextArea(string context, GUIStyle style)
+        public static void AutoWrapTextArea(string text, GUIStyle style)
         {
 
             StringBuilder lineBuilder = new StringBuilder();
@@ -164,7 +164,7 @@ namespace NorreTor.MacroLibrary
             // 12 gives 33.
             float lineCount = Mathf.Floor((EditorGUIUtility.currentViewWidth - LayoutLineBreaksLength) / style.fontSize);
 
-            foreach (char ch in context)
+            foreach (char ch in text)
             {
                 lineBuilder.Append(ch);
                 // A line also breaks on '\n', which stays at the end of the emitted chunk.

@@ -142,9 +142,7 @@ namespace NorreTor.MacroLibrary
         {
             // Measures the label with the current skin's label style and forwards to the overload
             // below.
-            GUIContent content = new GUIContent(label);
-            GUIStyle labelStyle = GUI.skin.label;
-            return CalcSize(content, labelStyle);
+            return CalcSize(new GUIContent(label), GUI.skin.label);
         }
 
         /// <summary>
@@ -168,8 +166,8 @@ namespace NorreTor.MacroLibrary
         /// <summary>
         /// 自动换行
         /// </summary>
-        /// <param name="context"></param>
-        public static void AutoWrapTextArea(string context, GUIStyle style)
+        /// <param name="text"></param>
+        public static void AutoWrapTextArea(string text, GUIStyle style)
         {
             StringBuilder stringBuilder = new StringBuilder();
             // Assumes each character is about `fontSize` pixels wide. A 430-pixel view at size 12
@@ -177,7 +175,7 @@ namespace NorreTor.MacroLibrary
             // limit infinite, so the text breaks only at newlines.
             float charLimit = Mathf.Floor((EditorGUIUtility.currentViewWidth - LayoutLineBreaksLength) / style.fontSize);
 
-            foreach (char c in context)
+            foreach (char c in text)
             {
                 stringBuilder.Append(c);
                 // A chunk ends when it reaches the limit or just after a newline. The newline
@@ -201,7 +199,7 @@ namespace NorreTor.MacroLibrary
         /// </summary>
         public static bool ButtonEnumGrid<T>(int count, out T result, Func<T, string> GetName = null) where T : Enum
         {
-            if (GetName == null) GetName = type => type.ToString();
+            if (GetName == null) GetName = value => value.ToString();
             int currentIndex = 0;
             Array enumValues = typeof(T).GetEnumValues();
             float size = (EditorGUIUtility.currentViewWidth - LayoutLineBreaksLength) / count;
@@ -226,8 +224,7 @@ namespace NorreTor.MacroLibrary
                 if (currentIndex == 0) EditorGUILayout.EndHorizontal();
             }
             // Closes a partly filled last row, such as the open row from the 5-value example.
-            // `currentIndex` is already below `count`, so the modulo does not change it.
-            if (currentIndex % count != 0) EditorGUILayout.EndHorizontal();
+            if (currentIndex != 0) EditorGUILayout.EndHorizontal();
             return isPressed;
         }
 
@@ -257,7 +254,7 @@ namespace NorreTor.MacroLibrary
                 currentIndex = (currentIndex + 1) % count;
                 if (currentIndex == 0) EditorGUILayout.EndHorizontal();
             }
-            if (currentIndex % count != 0) EditorGUILayout.EndHorizontal();
+            if (currentIndex != 0) EditorGUILayout.EndHorizontal();
             return isPressed;
         }
 

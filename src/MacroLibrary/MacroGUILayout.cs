@@ -4,7 +4,7 @@
  * delegate, and close the group in a finally block, so the group count stays balanced when the
  * delegate throws. Each labelled field returns the edited value for the caller to store.
  * `DrawCustomProperties` walks an object's public instance fields and passes each one to
- * `DrawCustomPropertie`, which picks a control from the field's current value and writes the
+ * `DrawCustomProperty`, which picks a control from the field's current value and writes the
  * result straight back through reflection.
  */
 using System;
@@ -113,15 +113,15 @@ namespace NorreTor.MacroLibrary
             public GUIContent guiContent;
             public GUILayoutOption[] options;
 
-            public SelectionGroupInfo(string name, Texture image, string tooltips, params GUILayoutOption[] options)
+            public SelectionGroupInfo(string name, Texture image, string tooltip, params GUILayoutOption[] options)
             {
-                guiContent = new GUIContent(name, image, tooltips);
+                guiContent = new GUIContent(name, image, tooltip);
                 this.options = options;
             }
 
-            public SelectionGroupInfo(string name, string tooltips, params GUILayoutOption[] options)
+            public SelectionGroupInfo(string name, string tooltip, params GUILayoutOption[] options)
             {
-                guiContent = new GUIContent(name, tooltips);
+                guiContent = new GUIContent(name, tooltip);
                 this.options = options;
             }
 
@@ -265,7 +265,7 @@ namespace NorreTor.MacroLibrary
             // 遍历每个字段
             foreach (FieldInfo field in fields)
             {
-                DrawCustomPropertie(field, obj);
+                DrawCustomProperty(field, obj);
             }
 
             // 标记对象为已修改
@@ -281,7 +281,7 @@ namespace NorreTor.MacroLibrary
         /// therefore matches no typed case: a null string field falls through to the unsupported
         /// label, while a null `UnityEngine.Object` field still gets an ObjectField.
         /// </summary>
-        public static void DrawCustomPropertie(FieldInfo field, object obj)
+        public static void DrawCustomProperty(FieldInfo field, object obj)
         {
             if (field == null) return;
 

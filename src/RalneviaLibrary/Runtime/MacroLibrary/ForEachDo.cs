@@ -7,9 +7,9 @@ namespace RalneviaLibrary.Runtime.MacroLibrary
     {
         public static void ForEachDo<T>(this IEnumerable<T> items, Action<T> action)
         {
-            foreach (var i in items)
+            foreach (var item in items)
             {
-                action(i);
+                action(item);
             }
         }
     }
