@@ -224,7 +224,8 @@ namespace NorreTor.MacroLibrary
                 if (currentIndex == 0) EditorGUILayout.EndHorizontal();
             }
             // Closes a partly filled last row, such as the open row from the 5-value example.
-            if (currentIndex != 0) EditorGUILayout.EndHorizontal();
+            // `currentIndex` is already below `count`, so the modulo does not change it.
+            if (currentIndex % count != 0) EditorGUILayout.EndHorizontal();
             return isPressed;
         }
 
@@ -254,7 +255,7 @@ namespace NorreTor.MacroLibrary
                 currentIndex = (currentIndex + 1) % count;
                 if (currentIndex == 0) EditorGUILayout.EndHorizontal();
             }
-            if (currentIndex != 0) EditorGUILayout.EndHorizontal();
+            if (currentIndex % count != 0) EditorGUILayout.EndHorizontal();
             return isPressed;
         }
 
